@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[RequireComponent(typeof(Canvas))]
+public class AssignCanvasToMainCamera : MonoBehaviour
+{
+	void Start ()
+	{
+		GetComponent<Canvas>().worldCamera = Camera.main;
+	}
+}

@@ -1,0 +1,8 @@
+using Assets.TowarIO.Scripts.Cards;
+using Telsafen.Kepler.Photon;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CheatManager : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members; attaching it adds no behavior.
+/// </summary>
+public class FollowBezierCurve : MonoBehaviour
+{
+}

@@ -1,0 +1,67 @@
+using Assets.TowarIO.Scripts.Cards;
+using Telsafen.Kepler.Client.Storage;
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+[RequireComponent(typeof(Button))]
+[DisallowMultipleComponent]
+public class GooglePlayGamesLogoutButton : MonoBehaviour
+{
+    private MobileSocialService gpsController;
+
+    private Button button;
+
+    private Text label;
+
+    private void Awake()
+    {
+        this.button = base.GetComponent<Button>();
+        this.label = base.GetComponentInChildren<Text>();
+        // Without a MobileSocialService in the scene, refresh always treats the player as signed
+        // out and hides the button.
+        this.gpsController = UnityEngine.Object.FindObjectOfType<MobileSocialService>();
+        if (this.gpsController != null)
+        {
+            // Sign-in completing while the button is already enabled re-runs refresh, so the
+            // button appears without re-enabling.
+            this.gpsController.LoggedInEvent.AddListener(new UnityEngine.Events.UnityAction(this.refresh));
+        }
+    }
+
+    private void OnEnable()
+    {
+        this.refresh();
+    }
+
+    private void refresh()
+    {
+        if (this.gpsController != null && this.gpsController.IsAuthenticated)
+        {
+            this.setEnabled(true);
+            this.button.onClick.AddListener(new UnityEngine.Events.UnityAction(this.onClick));
+        }
+        else
+        {
+            // RemoveListener matches on target and method, so this new delegate removes the one
+            // added earlier.
+            this.button.onClick.RemoveListener(new UnityEngine.Events.UnityAction(this.onClick));
+            this.setEnabled(false);
+            this.button.GetComponent<Image>().enabled = false;
+        }
+    }
+
+    private void setEnabled(bool value)
+    {
+        this.button.GetComponent<Image>().enabled = value;
+        if (this.label != null)
+        {
+            this.label.enabled = value;
+        }
+    }
+
+    private void onClick()
+    {
+        this.gpsController.ExitGoogleAccount();
+    }
+}

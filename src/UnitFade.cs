@@ -1,0 +1,69 @@
+using UnityEngine;
+using System.Collections;
+
+public class UnitFade : MonoBehaviour
+{
+
+	[SerializeField]
+	private bool isMainUnit;
+	[SerializeField]
+	private CanvasGroup unitCounter;
+	[SerializeField]
+	private MeshRenderer[] allMesh;
+	private bool isSpawn;
+
+
+	private void OnTriggerEnter (Collider other)
+	{
+		if (other.tag == "Tower") {
+			if (isSpawn) {
+				StopCoroutine (FadeObject (true));
+				StartCoroutine (FadeObject (false));
+			} else {
+				for (int i = 0; i < allMesh.Length; i++) {
+					Color alpha = allMesh [i].material.color;
+					alpha.a = 0;
+					allMesh [i].material.color = alpha;
+				}
+				isSpawn = true;
+			}
+		}
+	}
+
+	private void OnTriggerExit (Collider other)
+	{
+		if (other.tag == "Tower") {
+			StopCoroutine (FadeObject (false));
+			StartCoroutine (FadeObject (true));
+		}
+	}
+
+	private IEnumerator FadeObject(bool fadeIn)
+	{	
+		for (int i = 0; i < 5; i++)
+		{
+			for (int j = 0; j < allMesh.Length; j++) {
+				Color alpha = allMesh [j].material.color;
+				if (fadeIn == true) {
+					alpha.a += 0.2f;
+					if (isMainUnit) {
+						unitCounter.alpha += 0.2f;
+					}
+				} else {
+					alpha.a -= 0.2f;
+					if (isMainUnit) {
+						unitCounter.alpha -= 0.2f;
+					}
+				}
+				if (alpha.a > 1) {
+					alpha.a = 1;
+				} else if (alpha.a < 0) {
+					alpha.a = 0;
+				}
+				allMesh [j].material.color = alpha;
+			}
+			yield return new WaitForSeconds(0.05f);
+
+		}
+	}
+}
