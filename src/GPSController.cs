@@ -12,6 +12,7 @@ public class GPSController : MonoBehaviour, IAchievementsController, ILeaderboar
     private ITowarIOAchievementsIDs achievementIDs;
 	private IAchievement[] cachedAchievements;
 	private bool downloadingAchievements;
+	public IServiceEvent DestroyedEvent { get; } = new IServiceEvent();
 
 	private void Start() {
 		DontDestroyOnLoad (gameObject);

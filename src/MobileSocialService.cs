@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SocialPlatforms;
 
-public class MobileSocialService : MonoBehaviour, IAchievementService, IService, ILeaderboardService
+public class MobileSocialService : MonoBehaviour, IAchievementService, IService, ILeaderboardsController
 {
     private ITowarIOAchievementsIDs achievementIDs;
 
@@ -57,7 +57,7 @@ public class MobileSocialService : MonoBehaviour, IAchievementService, IService,
 
         this.achievementIDs = new AndroidAchievements();
         ServiceLocator.Add<IAchievementService>(this, true);
-        ServiceLocator.Add<ILeaderboardService>(this, true);
+        ServiceLocator.Add<ILeaderboardsController>(this, true);
     }
 
     public void LogIn()

@@ -11,7 +11,7 @@ public static class ServiceLocator
 {
 	static Dictionary<Type,IService> serviceMapping = new Dictionary<Type, IService> ();
 
-	public static void Add<T> (IService service, bool replace = true) where T : IService
+	public static void Add<T> (T service, bool replace = true) where T : IService
 	{
 	    if (!replace && serviceMapping.ContainsKey (typeof (T)))
 	        return;

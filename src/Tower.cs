@@ -430,7 +430,7 @@ public class Tower : Photon.PunBehaviour, IUnitCount, IOwnedObject
 
         int unitDamageFromTower = unitCount / fraction;
 
-        CreateUnit(photonUserId, towerSelectId, unitDamageFromTower);
+        CreateUnit(photonUserId, towerSelectId, unitDamageFromTower, speedMultiplier);
 
         unitCount -= unitDamageFromTower;
 

@@ -11,7 +11,7 @@ public class WinCounter : MonoBehaviour
     {
         winCounter.text = Telsafen.Kepler.Client.Storage.GameplayStorage.Trophies.ToString();
 
-        var leaderboardService = ServiceLocator.Get<ILeaderboardService>();
+        var leaderboardService = ServiceLocator.Get<ILeaderboardsController>();
         // Posting is skipped when no leaderboard service is registered.
         if (leaderboardService != null)
             leaderboardService.PostToLeaderBoard(Telsafen.Kepler.Client.Storage.GameplayStorage.Trophies , "YOUR_LEADERBOARD_ID");

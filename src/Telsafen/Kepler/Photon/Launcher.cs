@@ -839,7 +839,7 @@ namespace Telsafen.Kepler.Photon
 
         public void ShowLeaderBoard()
         {
-            ILeaderboardService leaderboardService = ServiceLocator.Get<ILeaderboardService>();
+            ILeaderboardsController leaderboardService = ServiceLocator.Get<ILeaderboardsController>();
 
             if (leaderboardService != null)
             {

@@ -1,0 +1,6 @@
+public enum CardPackColor
+{
+	Default,
+	Silver,
+	Gold
+}

@@ -1,0 +1,6 @@
+public interface IAdsController : IService
+{
+	void ShowVideo();
+	void ShowInterstitial();
+	bool IsReady(string name);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IHaveCenter
+{
+	Vector3 Center { get; set; }
+}

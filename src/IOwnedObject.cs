@@ -1,0 +1,7 @@
+/// <summary>
+/// Something a player owns; an empty OwnerId means nobody.
+/// </summary>
+public interface IOwnedObject
+{
+	string OwnerId { get; }
+}
