@@ -54,9 +54,10 @@ public class Player : Photon.PunBehaviour
         get
         {
             int count = 0;
+            foreach (Tower tower in Towers) count += tower.UnitCount;
             foreach (IUnitCount source in unitSources)
             {
-                if ((source as UnityEngine.Object) != null) count += source.UnitCount;
+                if (!(source is Tower) && (source as UnityEngine.Object) != null) count += source.UnitCount;
             }
             return count;
         }

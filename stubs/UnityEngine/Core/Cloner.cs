@@ -107,17 +107,17 @@ namespace UnityEngine
             {
                 var copy = Array.CreateInstance(type.GetElementType(), a.Length);
                 map[v] = copy;
-                for (int i = 0; i < a.Length; i++) copy.SetValue(CopyValue(a.GetValue(i), map, false, out _), i);
+                for (int i = 0; i < a.Length && ok; i++) copy.SetValue(CopyValue(a.GetValue(i), map, false, out ok), i);
                 return copy;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var copy = (IList)Activator.CreateInstance(type);
                 map[v] = copy;
-                foreach (object item in (IList)v) copy.Add(CopyValue(item, map, false, out _));
+                foreach (object item in (IList)v) if (ok) copy.Add(CopyValue(item, map, false, out ok));
                 return copy;
             }
-            if (type.IsValueType && Fields(type).All(f => f.FieldType.IsPrimitive || f.FieldType.IsEnum)) return v;
+            if (type.IsValueType && Fields(type).All(f => f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string))) return v;
             if (force || Mine(type) || v is UnityEventBase || type.IsDefined(typeof(SerializableAttribute), false))
             {
                 object copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null

@@ -76,17 +76,23 @@ namespace UnityEngine
             PlayerPrefs.Load();
         }
 
+        // The game's scripts may not be loaded yet (nothing names them): the assemblies beside the program are looked at too.
         public static void Boot()
         {
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            var assemblies = AppDomain.CurrentDomain.GetAssemblies().ToDictionary(a => a.GetName().Name);
+            foreach (string file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
             {
-                Type[] types;
-                try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-                foreach (Type t in types)
-                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute)) && m.GetParameters().Length == 0)
-                            m.Invoke(null, null);
+                string name = Path.GetFileNameWithoutExtension(file);
+                if (assemblies.ContainsKey(name) || name.StartsWith("System") || name.StartsWith("Microsoft")) continue;
+                try { assemblies[name] = Assembly.Load(AssemblyName.GetAssemblyName(file)); } catch (Exception) { }
             }
+            var calls = new List<MethodInfo>();
+            foreach (Assembly a in assemblies.Values.Where(a => a.GetReferencedAssemblies().Any(r => r.Name == "UnityEngine")))
+                foreach (Type t in a.GetTypes())
+                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute)) && m.GetParameters().Length == 0) calls.Add(m);
+            foreach (MethodInfo m in calls.OrderByDescending(m => m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>().loadType))
+                m.Invoke(null, null);
         }
 
         public static void Run(float seconds)

@@ -66,13 +66,12 @@ namespace UnityEngine
         internal static void Step()
         {
             colliders.RemoveAll(c => c.destroyed);
-            Collider[] live = colliders.Where(c => c.Live).ToArray();
-            Bounds[] b = live.Select(c => c.bounds).ToArray();
+            var live = colliders.Where(c => c.Live).Select(c => (c, b: c.bounds)).OrderBy(x => x.b.min.x).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < live.Length; i++)
-                for (int j = i + 1; j < live.Length; j++)
-                    if (live[i].gameObject != live[j].gameObject && b[i].Intersects(b[j]))
-                        now.Add((live[i], live[j]));
+                for (int j = i + 1; j < live.Length && live[j].b.min.x <= live[i].b.max.x; j++)
+                    if (live[i].c.gameObject != live[j].c.gameObject && live[i].b.Intersects(live[j].b))
+                        now.Add(live[i].c.GetInstanceID() < live[j].c.GetInstanceID() ? (live[i].c, live[j].c) : (live[j].c, live[i].c));
             var before = touching;
             touching = now;
             foreach (var p in now)

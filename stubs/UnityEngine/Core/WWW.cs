@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public class WWW : CustomYieldInstruction
     {
-        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
         static readonly string[] timeAddresses = { "https://utctime.example/secure/home/utctime", "http://www.timeapi.org/utc/now" };
         readonly Task<string> task;
 
@@ -31,9 +31,13 @@ namespace UnityEngine
             return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
         }
 
-        public bool isDone => task.IsCompleted;
+        // Waits for the answer, so a run does not depend on how fast the network is.
+        public bool isDone
+        {
+            get { try { task.Wait(client.Timeout); } catch (AggregateException) { } return task.IsCompleted; }
+        }
         public override bool keepWaiting => !isDone;
-        public string text => task.IsCompletedSuccessfully ? task.Result : "";
-        public string error => task.IsFaulted ? task.Exception.InnerException.Message : null;
+        public string text => isDone && task.IsCompletedSuccessfully ? task.Result : "";
+        public string error => isDone && task.IsFaulted ? task.Exception.InnerException.Message : null;
     }
 }
