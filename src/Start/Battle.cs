@@ -110,7 +110,6 @@ public static class Battle
                 if (c >= 'a' && c <= 'c') tutorial[c - 'a'] = t.gameObject;
                 if (c == '2' && tutorial[3] == null) tutorial[3] = t.gameObject;
             }
-        // The tutorial first: its Start must wait for the player, who comes in the game manager's Start.
         if (name == LevelsNames.TutorialSceneName) Tutorial(m, tutorial);
 
         GameObject g = Go("GameManager", null, typeof(PhotonView), typeof(TowarIOGameManager), typeof(Gameplay), typeof(EffectFactory), typeof(GameplayCardService));
@@ -189,9 +188,12 @@ public static class Battle
             return new MaxCameraPosition { maxCameraPosition = new[] { hi.x, lo.x, hi.z, lo.z } };
         }).ToArray();
 
+        // Two objects are named "PlayerUI": the HUD, made first, is the one the tutorial finds and hides; the Ui above it stays.
+        GameObject hud = Go(ObjectsNames.PlayerUi, null, typeof(CanvasGroup));
         var ui = Add<Ui>(ObjectsNames.PlayerUi, g.transform);
         Transform u = ui.transform;
-        GameObject hud = ui.playerUI = Go("HUD", u, typeof(CanvasGroup));
+        hud.transform.SetParent(u, false);
+        ui.playerUI = hud;
         Make.Text(ObjectsNames.TowerCount, hud.transform);
         Make.Button("MiniMapButton", hud.transform, () => ui.OpenMiniMap(true));
         Make.Button("PlayerListButton", hud.transform, () => ui.OpenPlayerList(true));
@@ -225,7 +227,9 @@ public static class Battle
         GameObject tutorial = Off(Go("TutorialPanel", u));
         Make.Animator(tutorial, "Hide", 1f);
         Make.Button("CompleteTutorial", tutorial.transform, ui.CompleteTutorialButton);
+        // The match's own card panel stays: it loses the close button of the panel prefab.
         var cards = Object.Instantiate(Panels.Load<CardActivationPanel>(), u);
+        Off(cards.transform.Find("CloseCardPanelButton").gameObject);
 
         ui.Set("replacementCameraPrefab", Prefab("Battle/Camera"), "audioSource", ui.gameObject.AddComponent<AudioSource>(),
             "surrenderNotificationPrefab", Prefab("Battle/Surrender"), "gameOverPanel", over.gameObject, "boardPlayerPrefab", Prefab("Battle/Board"),
@@ -273,7 +277,10 @@ public static class Battle
     static GameObject Obelisk()
     {
         GameObject g = Go("Obelisk", null, typeof(PhotonView), typeof(Obelisk), typeof(AudioSource));
-        g.AddComponent<BoxCollider>().size = new Vector3(3, 1, 3);
+        // Low, so that a tap through the camera still hits the tower above it.
+        var box = g.AddComponent<BoxCollider>();
+        box.center = new Vector3(0, -.4f, 0);
+        box.size = new Vector3(3, 1, 3);
         Transform origin = Go("AttackOrigin", g.transform).transform;
         origin.localPosition = new Vector3(0, 3, 0);
         g.GetComponent<Obelisk>().Set("attackEffectPrefab", Prefab(Fx), "scorchDecalPrefab", Prefab("Battle/Decal").GetComponent<Decal>(),

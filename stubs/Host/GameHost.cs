@@ -24,7 +24,7 @@ public class GameHost
     {
         var host = new GameHost();
         string line;
-        while ((line = Console.In.ReadLine()) != null && line.Trim() != "quit")
+        while (!Application.QuitRequested && (line = Console.In.ReadLine()) != null && line.Trim() != "quit")
         {
             Console.Write(host.Do(line));
             Console.Out.Flush();
@@ -51,6 +51,11 @@ public class GameHost
             }
         }
         catch (IndexOutOfRangeException) { return "missing argument: " + line + "\n"; }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+            return "error: " + (e.InnerException ?? e).Message + "\n";
+        }
     }
 
     static float F(string s) => float.Parse(s, Inv);
