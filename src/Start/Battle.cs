@@ -162,10 +162,12 @@ public static class Battle
         anim.AddEvent("Switch", .25f, "SwitchTextAnim");
         anim.AddEvent("Hide", .5f, "HideTextAnim");
         Vector3[] p = towers.Select(o => o.transform.position).ToArray();
-        tc.Set("anim", anim, "head", Make.Animator(Go("Head", t)), "tutorialPanelBack", Make.Image("TutorialBack", t),
+        Image back = Make.Image("TutorialBack", t);
+        tc.Set("anim", anim, "head", Make.Animator(Go("Head", t)), "tutorialPanelBack", back,
             "tutorialPanel", Make.Text("TutorialText", t), "tutorialTower", towers, "longHoldAnimationPrefab", Prefab("Battle/LongHold"),
             "tutorialCameraPosition", new[] { p[0], p[1], (p[0] + p[1]) / 2, p[2], p[3], new Vector3(m.W - 1, 0, m.H - 1) / 2 }.Select(View));
-        Make.Button("SkipTutorial", t, tc.SkipTutorial);
+        // The skip button sits on the text's back: it goes with the text, before the end panel shows.
+        Make.Button("SkipTutorial", back.transform, tc.SkipTutorial);
         // The first tower starts strong enough to take the second.
         towers[0].GetComponent<Tower>().UnitCount = 20;
     }

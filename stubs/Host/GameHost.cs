@@ -151,7 +151,7 @@ public class GameHost
             sb.Append(r != null && r.material != null ? $" colour {Name(r.material.color)}\n" : "\n");
         }
         if (g.GetComponent<Button>() is Button b && b.enabled)
-            sb.Append($"{path}: [button{(b.interactable ? "" : ", disabled")}]\n");
+            sb.Append($"{path}: [button{(b.IsInteractable() ? "" : ", disabled")}]\n");
         if (g.GetComponent<Toggle>() is Toggle tg && tg.enabled) sb.Append($"{path}: [toggle {(tg.isOn ? "on" : "off")}]\n");
         if (g.GetComponent<InputField>() is InputField f && f.enabled) sb.Append($"{path}: [input \"{f.text}\"]\n");
         for (int i = 0; i < g.transform.childCount; i++)

@@ -67,6 +67,7 @@ namespace UnityEngine
             Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.fixedTime = 0;
             now = unscaledNow = fixedNow = 0;
             Time.frameCount = 0; Time.timeScale = 1; Time.fixedDeltaTime = 0.02f; levelLoadTime = 0;
+            Random.InitState(0); // each run draws the same numbers, as a fresh host does
             SceneManagement.SceneManager.Clear();
             Resources.Clear();
             Physics.Clear();
@@ -79,7 +80,8 @@ namespace UnityEngine
         // The game's scripts may not be loaded yet (nothing names them): the assemblies beside the program are looked at too.
         public static void Boot()
         {
-            var assemblies = AppDomain.CurrentDomain.GetAssemblies().ToDictionary(a => a.GetName().Name);
+            // A test runner may load one assembly twice (in two load contexts): the first is kept.
+            var assemblies = AppDomain.CurrentDomain.GetAssemblies().GroupBy(a => a.GetName().Name).ToDictionary(g => g.Key, g => g.First());
             foreach (string file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
             {
                 string name = Path.GetFileNameWithoutExtension(file);
