@@ -36,12 +36,13 @@ public class CardPlayTests
         return g;
     }
 
-    // Plays on, as a careful player, until the card's rarity delay has passed: upgrades its tower whenever it is full.
+    // Plays on, as a careful player, until the card's rarity delay has passed: upgrades its tower whenever it is full
+    // (but not while a card is picked, when a tap on the tower would aim the card).
     static void Ready(Game g, string card)
     {
         float delay = ServiceLocator.Get<CardService>().GetCard(card).Rarity.DelayBeforeAvailable;
         while (UnityEngine.Object.FindObjectOfType<TowarIOGameManager>().MatchDuration < delay + 0.1f)
-            g.Do(Mine.CanBeUpgraded ? "hold " + Mine.name + " 0.6" : "wait 0.5");
+            g.Do(Mine.CanBeUpgraded && !g.Screen.Contains("Preview/Name") ? "hold " + Mine.name + " 0.6" : "wait 0.5");
     }
 
     // Picks the card, then its targets (by default, as its kind asks: one of mine, any, or two alike) or its activation button.
@@ -117,7 +118,13 @@ public class CardPlayTests
                 break;
             case "card-max-level": Assert.Equal(4, mine.TowerLevel); break;
             case "card-reset": Assert.All(Tower.GetAll(), t => Assert.Equal(0, t.TowerLevel)); break;
-            case "card-obelisk": Assert.Equal(mine, UnityEngine.Object.FindObjectOfType<Obelisk>().Tower); break;
+            case "card-obelisk":
+                // It stands on the tower for 15 seconds; the units sent against it meanwhile do it no harm.
+                Assert.Equal(mine, UnityEngine.Object.FindObjectOfType<Obelisk>().Tower);
+                g.Do("wait 15");
+                Assert.Null(UnityEngine.Object.FindObjectOfType<Obelisk>());
+                Assert.True(mine.UnitCount >= units && Me.Owns(mine));
+                break;
         }
         g.Do("wait 2.1");
         Assert.DoesNotContain(ListItem(card), g.Screen);
@@ -127,6 +134,8 @@ public class CardPlayTests
     public void CardWaitsForItsDelayAndTakesOnlyValidTargets()
     {
         using Game g = Match("card-repair", "card-teleport");
+        // The two chosen cards and one default fill the panel's list.
+        Assert.Equal(GameSettings.CardsPerBattle, g.Screen.Split('\n').Count(l => l.StartsWith("CardActivationPanel(Clone)/List/") && l.EndsWith(": [button]")));
         // Too early: the list counts down, the picked card shows its timer, and a tap on a tower plays nothing.
         Assert.Contains("List/card-repair/Countdown: \"0:0", g.Screen);
         g.Do("click card-repair");
@@ -137,7 +146,7 @@ public class CardPlayTests
         Assert.True(Mine.UnitCount < units + 10);
         // Once ready it asks for one of the player's towers: another tower is not taken, the player's own is.
         Ready(g, "card-repair");
-        Assert.True(g.Screen.Contains("CardActivationPanel(Clone)/Action: \"Tap one of your towers to repair it.\""), string.Join("\n", g.Screen.Split("\n").Where(l => l.Contains("CardActivationPanel"))));
+        Assert.Contains("CardActivationPanel(Clone)/Action: \"Tap one of your towers to repair it.\"", g.Screen);
         g.Do("tap " + Foe.name, "wait 1.1");
         Assert.Contains("CardActivationPanel(Clone)/Action", g.Screen);
         Assert.Contains(ListItem("card-repair"), g.Screen);

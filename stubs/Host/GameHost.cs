@@ -62,7 +62,7 @@ public class GameHost
 
     // The newest active object of that name (a path's tail also matches) that has a T.
     static T Find<T>(string name) where T : Component =>
-        Engine.AllObjects.Where(g => g.activeInHierarchy && (g.name == name || Path(g).EndsWith("/" + name)))
+        Engine.AllObjects.Where(g => g.activeInHierarchy && ("/" + Path(g)).EndsWith("/" + name))
             .Select(g => g.GetComponent<T>()).LastOrDefault(c => c != null);
 
     string Click(string name)

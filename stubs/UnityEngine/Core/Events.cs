@@ -22,6 +22,7 @@ namespace UnityEngine.Events
         {
             foreach (Delegate d in calls.ToArray())
             {
+                if (d.Target is UnityEngine.Object o && o == null) continue; // as the engine: a destroyed object's listener is skipped
                 try { d.DynamicInvoke(args); }
                 catch (System.Reflection.TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             }
