@@ -243,16 +243,19 @@ public static class Battle
     }
 
     // A win or lose screen: its panels, the cup count, the double-cups button and a button back to the menu.
+    // The cups and the double button belong to the battle panel and show by default: GameOver only hides them
+    // on a loss (last place, no trophies), and never shows them there itself.
     static GameOverScreen EndScreen(string n, Ui ui, GameOver over)
     {
         Transform o = Off(Go(n, over.transform)).transform;
+        GameObject battle = Off(Go(n + "Battle", o));
         var s = new GameOverScreen
         {
             ownerPanel = o.gameObject,
             tutorialPanel = Off(Go(n + "Tutorial", o)),
-            battlePanel = Off(Go(n + "Battle", o)),
-            cupPanel = Off(Go(n + "Cups", o)),
-            doubleAwardsButton = Off(Make.Button("DoubleCups", o, over.DoubleCupAds).gameObject)
+            battlePanel = battle,
+            cupPanel = Go(n + "Cups", battle.transform),
+            doubleAwardsButton = Make.Button("DoubleCups", battle.transform, over.DoubleCupAds).gameObject
         };
         s.cupText = Make.Text("CupText", s.cupPanel.transform);
         Make.Button("Continue", o, ui.LeaveGame);

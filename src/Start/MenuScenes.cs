@@ -95,8 +95,10 @@ public static class MenuScenes
 
 		var wins = Make.Add<WinCounter>("Wins", c);
 		wins.Set("winCounter", wins.gameObject.AddComponent<Text>());
-		Make.Go("Level", c, typeof(Text), typeof(PlayerLevelTextComponent));
-		Make.Go("Trophies", c, typeof(Text), typeof(PlayerTrophiesTextComponent));
+		// These two follow change events only while enabled: kept outside ControlPanel, which settings hides.
+		Transform info = Make.Go("PlayerInfo", canvas).transform;
+		Make.Go("Level", info, typeof(Text), typeof(PlayerLevelTextComponent));
+		Make.Go("Trophies", info, typeof(Text), typeof(PlayerTrophiesTextComponent));
 		Make.Go("Packs", c, typeof(TMPro.TextMeshProUGUI), typeof(CardPacksOwnedText));
 		foreach (CardRarityAsset rarity in Content.Rarities.Where(r => !r.Infinite))
 			Make.Go(rarity.NameKey + "-count", c, typeof(Text), typeof(CardRarityCountText)).GetComponent<CardRarityCountText>().Set("rarity", rarity);

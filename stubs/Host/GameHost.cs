@@ -141,15 +141,9 @@ public class GameHost
     static void Print(GameObject g, StringBuilder sb)
     {
         string path = Path(g);
-        if (g.GetComponent<Text>() is Text t && t.enabled && t.text != "") sb.Append($"{path}: \"{t.text}\"\n");
+        if (g.GetComponent<Text>() is Text t && t.enabled && t.text != "") sb.Append(Labelled(g) != null ? At(g, path, t.text) : $"{path}: \"{t.text}\"\n");
         if (g.GetComponent<TMP_Text>() is TMP_Text m && m.enabled && m.text != "") sb.Append($"{path}: \"{m.text}\"\n");
-        if (g.GetComponent<TextMesh>() is TextMesh tm && tm.text != "")
-        {
-            Renderer r = g.transform.parent != null ? g.transform.parent.GetComponentInChildren<MeshRenderer>() : null;
-            Vector3 p = g.transform.position;
-            sb.Append(string.Format(Inv, "{0}: \"{1}\" at ({2:0.#}, {3:0.#})", path, tm.text, p.x, p.z));
-            sb.Append(r != null && r.material != null ? $" colour {Name(r.material.color)}\n" : "\n");
-        }
+        if (g.GetComponent<TextMesh>() is TextMesh tm && tm.text != "") sb.Append(At(g, path, tm.text));
         if (g.GetComponent<Button>() is Button b && b.enabled)
             sb.Append($"{path}: [button{(b.IsInteractable() ? "" : ", disabled")}]\n");
         if (g.GetComponent<Toggle>() is Toggle tg && tg.enabled) sb.Append($"{path}: [toggle {(tg.isOn ? "on" : "off")}]\n");
@@ -159,6 +153,17 @@ public class GameHost
             GameObject c = g.transform.GetChild(i).gameObject;
             if (c.activeSelf) Print(c, sb);
         }
+    }
+
+    // The mesh that a label in the world (a tower's or a unit's count) labels: the first MeshRenderer under the label's parent.
+    static Renderer Labelled(GameObject g) => g.transform.parent != null ? g.transform.parent.GetComponentInChildren<MeshRenderer>() : null;
+
+    static string At(GameObject g, string path, string text)
+    {
+        Renderer r = Labelled(g);
+        Vector3 p = g.transform.position;
+        return string.Format(Inv, "{0}: \"{1}\" at ({2:0.#}, {3:0.#})", path, text, p.x, p.z) +
+            (r != null && r.material != null ? $" colour {Name(r.material.color)}\n" : "\n");
     }
 
     static readonly (string name, Color c)[] Colours =
