@@ -23,7 +23,10 @@ public class BattleTests
     [Fact]
     public void OfflinePickedAndDefaultCardsThenBotMatchEndsWithOneOwner()
     {
+        string old = Environment.GetEnvironmentVariable("TIME_SERVER_URL");
+        Environment.SetEnvironmentVariable("TIME_SERVER_URL", null); // no time server
         using var g = Menu();
+        Environment.SetEnvironmentVariable("TIME_SERVER_URL", old);
         string s = g.Screen;
         Assert.Contains("OfflineBanner: \"Please check your internet connection.\"", s);
         Assert.Contains("MainButtons/BattleButton: [button]\n", s);

@@ -6,15 +6,11 @@ using System.Text;
 using System.Threading;
 using Telsafen.Kepler.Client.Storage;
 using Xunit;
-using Xunit.Abstractions;
 
 // Issue 13 job 4 (without the cards), issues 10 and 11: a bot match on BattleOne, played as a player; the player
 // starts at Tower_12_9, its neighbours on the roads are Tower_12_6 and Tower_8_9, the bot Kazenmi at Tower_12_0.
 public class MatchTests
 {
-    readonly ITestOutputHelper o;
-    public MatchTests(ITestOutputHelper o) { this.o = o; }
-
     static Player Me => Player.GetLocalPlayer();
     static Tower T(string name) => Tower.GetAll().First(t => t.name == name);
 
@@ -195,7 +191,6 @@ public class MatchTests
         using var g = Match(online: true);
         g.Do("wait 2", "hold Tower_12_0 0.6", "click AddAlliance");
         PlayOn(g);
-        o.WriteLine(g.Screen);
         Assert.Contains("GameOver/Win/WinBattle/WinCups/CupText: \"+3\"", g.Screen);
         Assert.Equal(3, GameplayStorage.Trophies);
         g.Do("click DoubleCups", "wait 0.5");
@@ -211,7 +206,6 @@ public class MatchTests
         using var g = Match(online: true, trophies: 30);
         g.Do("wait 2", "hold Tower_12_0 0.6", "click AddAlliance");
         PlayOn(g);
-        o.WriteLine(g.Screen);
         Assert.Contains("GameOver/RatePanel/RateButton", g.Screen);
         Assert.DoesNotContain("DoubleCups", g.Screen);
         g.Do("click RateButton");
@@ -223,8 +217,7 @@ public class MatchTests
     {
         using var g = Match(online: true);
         PlayOn(g);
-        o.WriteLine(g.Screen);
-        Assert.Contains("GameOver/Lose/LoseBattle/LoseCups/CupText: \"+1\"", g.Screen); // third: one bot is out
+        Assert.Contains("GameOver/Lose/LoseBattle/LoseCups/CupText: \"+1\"", g.Screen); // third: two bots still hold towers
         g.Do("click DoubleCups", "wait 0.5", "click Continue", "wait 3");
         Assert.Contains("Trophies: \"2\"", g.Screen);
     }

@@ -11,6 +11,7 @@ namespace GameSparks.Core
         public static bool Available { get; private set; } = true;
         public static bool Authenticated { get; internal set; }
         public static Action<bool> GameSparksAvailable { get; set; }
+        static GS() => UnityEngine.Engine.Resetting += () => { Available = true; Authenticated = false; GameSparksAvailable = null; };
 
         // Drops the connection and makes a new one; the player must authenticate again.
         public static void Disconnect()

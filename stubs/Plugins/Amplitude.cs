@@ -6,6 +6,7 @@ using UnityEngine;
 public class Amplitude
 {
     private static Amplitude instance;
+    static Amplitude() => Engine.Resetting += () => instance = null;
     public static Amplitude Instance => instance ??= new Amplitude();
 
     public bool logging;

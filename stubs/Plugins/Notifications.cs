@@ -14,6 +14,7 @@ namespace UTNotifications
     public class Manager
     {
         private static Manager instance;
+        static Manager() => UnityEngine.Engine.Resetting += () => instance = null;
         public static Manager Instance => instance ??= new Manager();
 
         public readonly List<ScheduledNotification> Scheduled = new List<ScheduledNotification>();

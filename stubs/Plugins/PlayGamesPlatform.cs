@@ -9,6 +9,7 @@ namespace GooglePlayGames
     public class PlayGamesPlatform : Local
     {
         private static PlayGamesPlatform instance;
+        static PlayGamesPlatform() => Engine.Resetting += () => instance = null;
         public static PlayGamesPlatform Instance => instance ??= new PlayGamesPlatform();
         public static bool DebugLogEnabled { get; set; }
 

@@ -58,6 +58,9 @@ namespace UnityEngine
             for (int i = 0; i < objects.Count; i++) if (!objects[i].destroyed) yield return objects[i];
         }
 
+        // Stand-ins with state of their own start afresh with the engine, as in a new process.
+        public static event Action Resetting;
+
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
@@ -74,6 +77,7 @@ namespace UnityEngine
             Animator.Clear();
             Input.Clear();
             Application.Clear();
+            Resetting?.Invoke();
             PlayerPrefs.Load();
         }
 

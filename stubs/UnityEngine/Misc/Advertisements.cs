@@ -13,6 +13,7 @@ namespace UnityEngine.Advertisements
     public static class Advertisement
     {
         private static bool isInitialized;
+        static Advertisement() => Engine.Resetting += () => isInitialized = false;
 
         public static void Initialize(string gameId, bool testMode = false)
         {

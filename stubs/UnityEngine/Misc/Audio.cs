@@ -27,5 +27,6 @@ namespace UnityEngine
     public static class AudioListener
     {
         public static float volume = 1f;
+        static AudioListener() => Engine.Resetting += () => volume = 1f;
     }
 }

@@ -7,6 +7,7 @@ namespace UnityEngine
     public static class QualitySettings
     {
         private static int level = 1;
+        static QualitySettings() => Engine.Resetting += () => level = 1;
         public static int GetQualityLevel() => level;
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
     }

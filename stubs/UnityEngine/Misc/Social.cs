@@ -87,6 +87,7 @@ namespace UnityEngine
     public static class Social
     {
         public static ISocialPlatform Active { get; set; } = new Local();
+        static Social() => Engine.Resetting += () => Active = new Local();
         public static ILocalUser localUser => Active.localUser;
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => Active.ReportProgress(achievementID, progress, callback);
         public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);
