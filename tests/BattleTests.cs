@@ -1,9 +1,5 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using Telsafen.Kepler.Client.Storage;
 using Xunit;
@@ -23,10 +19,8 @@ public class BattleTests
     [Fact]
     public void OfflinePickedAndDefaultCardsThenBotMatchEndsWithOneOwner()
     {
-        string old = Environment.GetEnvironmentVariable("TIME_SERVER_URL");
-        Environment.SetEnvironmentVariable("TIME_SERVER_URL", null); // no time server
+        using var offline = Game.Online(false);
         using var g = Menu();
-        Environment.SetEnvironmentVariable("TIME_SERVER_URL", old);
         string s = g.Screen;
         Assert.Contains("OfflineBanner: \"Please check your internet connection.\"", s);
         Assert.Contains("MainButtons/BattleButton: [button]\n", s);
@@ -60,50 +54,35 @@ public class BattleTests
     [Fact]
     public void OnlineSearchCountsDownCancelsAndFallsBackToBotMatch()
     {
-        var port = new TcpListener(IPAddress.Loopback, 0);
-        port.Start();
-        int p = ((IPEndPoint)port.LocalEndpoint).Port;
-        port.Stop();
-        using var server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "TimeServer.dll")}\" {p}") { RedirectStandardOutput = true });
-        string old = Environment.GetEnvironmentVariable("TIME_SERVER_URL");
-        try
-        {
-            server.StandardOutput.ReadLine(); // listening
-            Environment.SetEnvironmentVariable("TIME_SERVER_URL", "http://127.0.0.1:" + p);
-            using var g = Menu();
-            string s = g.Screen;
-            Assert.Contains("DailyBonusBanner: \"Daily bonus ready", s); // due on the first day
-            Assert.DoesNotContain("OfflineBanner", s);
-            Assert.Contains("MainButtons/BattleButton: [button]\n", s);
+        using var online = Game.Online(true);
+        using var g = Menu();
+        string s = g.Screen;
+        Assert.Contains("DailyBonusBanner: \"Daily bonus ready", s); // due on the first day
+        Assert.DoesNotContain("OfflineBanner", s);
+        Assert.Contains("MainButtons/BattleButton: [button]\n", s);
 
-            g.Do("click DailyPackButton", "click ClosePacksButton", "click BattleButton", "wait 1", "click StartBattleButton", "wait 4");
-            Assert.Contains("Game starts in 8", g.Screen);
-            g.Do("click CancelSearchButton", "wait 12"); // nobody searches any more
+        g.Do("click DailyPackButton", "click ClosePacksButton", "click BattleButton", "wait 1", "click StartBattleButton", "wait 4");
+        Assert.Contains("Game starts in 8", g.Screen);
+        g.Do("click CancelSearchButton", "wait 12"); // nobody searches any more
+        s = g.Screen;
+        Assert.DoesNotContain("ConnectingBanner", s);
+        Assert.DoesNotContain("MapSocket", s);
+        Assert.Contains("MainButtons/BattleButton: [button]", s);
+
+        g.Do("click BattleButton", "wait 1", "click StartBattleButton", "wait 3");
+        for (int left = 9; left > 0; left--, g.Do("wait 1"))
+        {
             s = g.Screen;
-            Assert.DoesNotContain("ConnectingBanner", s);
-            Assert.DoesNotContain("MapSocket", s);
-            Assert.Contains("MainButtons/BattleButton: [button]", s);
-
-            g.Do("click BattleButton", "wait 1", "click StartBattleButton", "wait 3");
-            for (int left = 9; left > 0; left--, g.Do("wait 1"))
-            {
-                s = g.Screen;
-                Assert.Contains("Found 1 of 4 players\nGame starts in " + left + "\"", s);
-                Assert.Equal(left > 2, s.Contains("CancelSearchButton")); // no leaving just before the start
-            }
-            Assert.Contains("MapSocket/", g.Screen); // nobody came: a bot match
-            Assert.True(GameplayStorage.trophiesEnabledThisGame);
-
-            DailyBonus.userTimeCounter = DateTime.UtcNow.AddDays(1).ToString(); // as after a won bonus: not due
-            g.Restart();
-            g.Do("wait 2");
-            Assert.DoesNotContain("DailyBonusBanner", g.Screen);
-            Assert.False(DailyBonus.IsAvailable);
+            Assert.Contains("Found 1 of 4 players\nGame starts in " + left + "\"", s);
+            Assert.Equal(left > 2, s.Contains("CancelSearchButton")); // no leaving just before the start
         }
-        finally
-        {
-            Environment.SetEnvironmentVariable("TIME_SERVER_URL", old);
-            server.Kill();
-        }
+        Assert.Contains("MapSocket/", g.Screen); // nobody came: a bot match
+        Assert.True(GameplayStorage.trophiesEnabledThisGame);
+
+        DailyBonus.userTimeCounter = DateTime.UtcNow.AddDays(1).ToString(); // as after a won bonus: not due
+        g.Restart();
+        g.Do("wait 2");
+        Assert.DoesNotContain("DailyBonusBanner", g.Screen);
+        Assert.False(DailyBonus.IsAvailable);
     }
 }

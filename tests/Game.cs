@@ -1,6 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -33,6 +36,35 @@ public sealed class Game : IDisposable
     }
 
     public string Screen => Host.Screen();
+
+    static Process timeServer;
+    static string timeServerUrl;
+
+    // Until disposed, the game's time requests go to stubs/TimeServer (started once, on a free port), or nowhere.
+    public static IDisposable Online(bool online)
+    {
+        if (online && timeServer == null)
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            timeServer = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "TimeServer.dll")}\" {port}") { RedirectStandardOutput = true });
+            timeServer.StandardOutput.ReadLine(); // listening
+            AppDomain.CurrentDomain.ProcessExit += (_, _) => timeServer.Kill();
+            timeServerUrl = "http://127.0.0.1:" + port;
+        }
+        string old = Environment.GetEnvironmentVariable("TIME_SERVER_URL");
+        Environment.SetEnvironmentVariable("TIME_SERVER_URL", online ? timeServerUrl : null);
+        return new Restore(() => Environment.SetEnvironmentVariable("TIME_SERVER_URL", old));
+    }
+
+    sealed class Restore : IDisposable
+    {
+        readonly Action undo;
+        public Restore(Action undo) => this.undo = undo;
+        public void Dispose() => undo();
+    }
 
     public void Dispose()
     {

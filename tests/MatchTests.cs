@@ -1,9 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Text;
-using System.Threading;
 using Telsafen.Kepler.Client.Storage;
 using Xunit;
 
@@ -14,22 +11,10 @@ public class MatchTests
     static Player Me => Player.GetLocalPlayer();
     static Tower T(string name) => Tower.GetAll().First(t => t.name == name);
 
-    // The two web time services, answered on this machine: the menu is online and its bot match counts trophies.
-    static readonly string TimeServer = StartTimeServer();
-    static string StartTimeServer()
-    {
-        var l = new HttpListener();
-        string url = "http://127.0.0.1:" + new Random().Next(20000, 60000) + "/";
-        l.Prefixes.Add(url);
-        l.Start();
-        new Thread(() => { while (true) using (var r = l.GetContext().Response) r.OutputStream.Write(Encoding.UTF8.GetBytes(DateTime.UtcNow.ToString("o"))); }) { IsBackground = true }.Start();
-        return url;
-    }
-
     // From the first start to a bot match: offline (no time server), or online after the search countdown.
     static Game Match(bool online = false, int trophies = 0)
     {
-        Environment.SetEnvironmentVariable("TIME_SERVER_URL", online ? TimeServer : null);
+        using var time = Game.Online(online);
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         File.WriteAllText(Path.Combine(dir, "gamesparks.json"), "{\"Trophies\":" + trophies + "}");
@@ -84,17 +69,6 @@ public class MatchTests
         Assert.Equal(4, Me.percentUnits);
         g.Do("click Send100");
         Assert.Equal(1, Me.percentUnits);
-    }
-
-    [Fact]
-    public void BotsTakeTowersFromEachOtherAndThePlayerUntilOneHoldsAll()
-    {
-        using var g = Match();
-        while (UnityEngine.Time.time < 900 && Tower.GetAll().Select(t => t.OwnerId).Distinct().Count() > 1) g.Do("wait 10");
-        Player winner = Player.GetPlayer(T("Tower_12_9").OwnerId);
-        Assert.True(winner != null && winner != Me);
-        Assert.All(Tower.GetAll(), t => Assert.True(winner.Owns(t)));
-        Assert.Contains("GameOver/Lose/Continue", g.Screen);
     }
 
     [Fact]
