@@ -2,5 +2,5 @@ using UnityEngine;
 
 public interface IHaveCenter
 {
-	Vector3 Center { get; set; }
+	Vector3 Center { set; }
 }

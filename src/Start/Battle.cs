@@ -46,7 +46,7 @@ public static class Battle
         });
     }
 
-    static GameObject Prefab(string path) => Load<GameObject>(path);
+    static GameObject Prefab(string path) => Resources.Load<GameObject>(path);
     static GameObject Off(GameObject g) { g.SetActive(false); return g; }
     static GameObject Tagged(GameObject g, string tag) { g.tag = tag; return g; }
 
@@ -242,9 +242,7 @@ public static class Battle
         return g;
     }
 
-    // A win or lose screen: its panels, the cup count, the double-cups button and a button back to the menu.
-    // The cups and the double button belong to the battle panel and show by default: GameOver only hides them
-    // on a loss (last place, no trophies), and never shows them there itself.
+    // A win or lose screen: its panels, the cups and double-cups button (shown by default; GameOver hides them on a loss), a way back.
     static GameOverScreen EndScreen(string n, Ui ui, GameOver over)
     {
         Transform o = Off(Go(n, over.transform)).transform;

@@ -6,18 +6,17 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
-public enum PhotonLogLevel { ErrorsOnly, Informational, Full }
+public enum PhotonTargets { All, MasterClient }
+public enum PhotonLogLevel { ErrorsOnly }
 public enum ClientState { Disconnected, ConnectingToMasterserver, ConnectedToMaster, Joined }
-public enum DisconnectCause { ExceptionOnConnect, Exception }
-public enum CloudRegionCode { asia, au, cae, eu, jp, sa, us, usw, none }
+public enum DisconnectCause { ExceptionOnConnect }
+public enum CloudRegionCode { eu }
 
 public class TypedLobby { }
 
 public class AuthenticationValues
 {
-    public string UserId;
-    public AuthenticationValues(string userId) { UserId = userId; }
+    public AuthenticationValues(string userId) { }
 }
 
 public class RoomOptions
@@ -31,7 +30,6 @@ public class Room
 {
     public string Name;
     public bool IsOpen = true, IsVisible = true;
-    public byte MaxPlayers;
 }
 
 public static class PhotonNetwork
@@ -58,10 +56,6 @@ public static class PhotonNetwork
     /// <summary>Back to a fresh client: not connected, no room, a new local player.</summary>
     public static void Reset()
     {
-        logLevel = PhotonLogLevel.ErrorsOnly;
-        autoJoinLobby = true;
-        automaticallySyncScene = false;
-        AuthValues = null;
         player = new PhotonPlayer();
         room = lastRoom = null;
         offline = online = connecting = false;
@@ -143,8 +137,7 @@ public static class PhotonNetwork
     {
         Action create = () =>
         {
-            room = lastRoom = new Room { Name = roomName ?? "Room " + ++rooms, MaxPlayers = roomOptions != null ? roomOptions.MaxPlayers : (byte)0 };
-            Engine.Broadcast("OnCreatedRoom");
+            room = lastRoom = new Room { Name = roomName ?? "Room " + ++rooms };
             Engine.Broadcast("OnJoinedRoom");
         };
         if (offline) create();
@@ -163,7 +156,7 @@ public static class PhotonNetwork
 
     public static void LoadLevel(string levelName) => SceneManager.LoadScene(levelName);
 
-    public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data = null)
+    public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group)
         => Spawn(prefabName, position, rotation, player.ID);
 
     public static GameObject InstantiateSceneObject(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data)

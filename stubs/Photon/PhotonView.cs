@@ -31,8 +31,6 @@ public class PhotonPlayer
 public struct PhotonMessageInfo
 {
     public PhotonPlayer sender;
-    public PhotonView photonView;
-    public PhotonMessageInfo(PhotonPlayer sender, PhotonView view) { this.sender = sender; photonView = view; }
 }
 
 public class PhotonStream
@@ -52,7 +50,6 @@ public class PhotonView : MonoBehaviour
     }
 
     public bool isMine => ownerId == PhotonNetwork.player.ID || ownerId == 0 && PhotonNetwork.isMasterClient;
-    public PhotonPlayer owner => isMine ? PhotonNetwork.player : null;
 
     public static PhotonView Find(int viewID)
     {
@@ -79,7 +76,6 @@ public class PhotonView : MonoBehaviour
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
-        if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered) return;
         if (target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient) return;
         Execute(methodName, parameters ?? new object[0]);
     }
@@ -107,7 +103,7 @@ public class PhotonView : MonoBehaviour
                     Array.Copy(args, call, args.Length);
                     bool fits = true;
                     for (int i = args.Length; i < ps.Length; i++)
-                        if (ps[i].ParameterType == typeof(PhotonMessageInfo)) call[i] = new PhotonMessageInfo(PhotonNetwork.player, this);
+                        if (ps[i].ParameterType == typeof(PhotonMessageInfo)) call[i] = new PhotonMessageInfo { sender = PhotonNetwork.player };
                         else if (ps[i].HasDefaultValue) call[i] = ps[i].DefaultValue;
                         else fits = false;
                     if (!fits) continue;
@@ -145,7 +141,6 @@ namespace Photon
         public virtual void OnFailedToConnectToPhoton(DisconnectCause cause) { }
         public virtual void OnDisconnectedFromPhoton() { }
         public virtual void OnPhotonRandomJoinFailed(object[] codeAndMsg) { }
-        public virtual void OnCreatedRoom() { }
         public virtual void OnJoinedRoom() { }
         public virtual void OnLeftRoom() { }
         public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }

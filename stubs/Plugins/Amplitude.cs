@@ -10,9 +10,8 @@ public class Amplitude
     public static Amplitude Instance => instance ??= new Amplitude();
 
     public bool logging;
-    private string apiKey;
 
-    public void init(string apiKey) => this.apiKey = apiKey;
+    public void init(string apiKey) { }
 
     public void logEvent(string eventType) => logEvent(eventType, null);
 

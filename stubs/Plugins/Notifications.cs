@@ -6,9 +6,8 @@ namespace UTNotifications
 {
     public class ScheduledNotification
     {
-        public int TriggerInSeconds, Id, BadgeNumber;
-        public string Title, Text, Profile;
-        public IDictionary<string, string> UserData;
+        public int TriggerInSeconds, Id;
+        public string Text;
     }
 
     public class Manager
@@ -18,20 +17,18 @@ namespace UTNotifications
         public static Manager Instance => instance ??= new Manager();
 
         public readonly List<ScheduledNotification> Scheduled = new List<ScheduledNotification>();
-        public int Badge { get; private set; }
 
-        public bool Initialize(bool willHandleReceivedNotifications, int startId = 0, bool incrementalId = false) => true;
+        public bool Initialize(bool willHandleReceivedNotifications, int startId, bool incrementalId) => true;
 
-        public void SetBadge(int badgeNumber) => Badge = badgeNumber;
+        public void SetBadge(int badgeNumber) { }
 
         public void CancelAllNotifications() => Scheduled.Clear();
 
         public void ScheduleNotification(int triggerInSeconds, string title, string text, int id,
-            IDictionary<string, string> userData = null, string notificationProfile = null, int badgeNumber = -1)
+            IDictionary<string, string> userData, string notificationProfile, int badgeNumber)
         {
             Scheduled.RemoveAll(n => n.Id == id);
-            Scheduled.Add(new ScheduledNotification { TriggerInSeconds = triggerInSeconds, Title = title, Text = text, Id = id,
-                UserData = userData, Profile = notificationProfile, BadgeNumber = badgeNumber });
+            Scheduled.Add(new ScheduledNotification { TriggerInSeconds = triggerInSeconds, Text = text, Id = id });
             Debug.Log("Notification " + id + " in " + triggerInSeconds + " s: " + title + ": " + text);
         }
     }

@@ -17,14 +17,14 @@ namespace DigitalRuby.Tween
         private readonly float duration;
         private readonly Func<float, float> scale;
         private readonly Func<T, T, float, T> lerp;
-        private readonly Action<ITween<T>> progress, completion;
+        private readonly Action<ITween<T>> progress;
         private float elapsed;
 
         internal Tween(object key, T start, T end, float duration, Func<float, float> scale, Func<T, T, float, T> lerp,
-            Action<ITween<T>> progress, Action<ITween<T>> completion)
+            Action<ITween<T>> progress)
         {
             this.key = key; this.start = start; this.end = end; this.duration = duration; this.scale = scale ?? TweenScaleFunctions.Linear;
-            this.lerp = lerp; this.progress = progress; this.completion = completion;
+            this.lerp = lerp; this.progress = progress;
             CurrentValue = start;
         }
 
@@ -38,21 +38,19 @@ namespace DigitalRuby.Tween
             float t = duration > 0f ? Math.Min(1f, elapsed / duration) : 1f;
             CurrentValue = lerp(start, end, scale(t));
             progress?.Invoke(this);
-            if (t < 1f) return true;
-            completion?.Invoke(this);
-            return false;
+            return t < 1f;
         }
     }
 
     public static class TweenFactory
     {
         public static Tween<Vector2> Tween(object key, Vector2 start, Vector2 end, float duration, Func<float, float> scaleFunc,
-            Action<ITween<Vector2>> progress, Action<ITween<Vector2>> completion = null)
-            => TweenRunner.Add(new Tween<Vector2>(key, start, end, duration, scaleFunc, (a, b, t) => a + (b - a) * t, progress, completion));
+            Action<ITween<Vector2>> progress)
+            => TweenRunner.Add(new Tween<Vector2>(key, start, end, duration, scaleFunc, (a, b, t) => a + (b - a) * t, progress));
 
         public static Tween<Vector3> Tween(object key, Vector3 start, Vector3 end, float duration, Func<float, float> scaleFunc,
-            Action<ITween<Vector3>> progress, Action<ITween<Vector3>> completion = null)
-            => TweenRunner.Add(new Tween<Vector3>(key, start, end, duration, scaleFunc, (a, b, t) => a + (b - a) * t, progress, completion));
+            Action<ITween<Vector3>> progress)
+            => TweenRunner.Add(new Tween<Vector3>(key, start, end, duration, scaleFunc, (a, b, t) => a + (b - a) * t, progress));
     }
 
     internal class TweenRunner : MonoBehaviour

@@ -24,7 +24,6 @@ namespace UnityEngine
         public void AddEvent(string trigger, float time, string method) => clips.Add(new Clip { trigger = trigger, time = time, method = method });
 
         public void SetTrigger(string name) => Play(name);
-        public void ResetTrigger(string name) { }
         public void Play(string stateName)
         {
             length = clips.Where(c => c.trigger == stateName && c.method == null).Select(c => c.time).FirstOrDefault();

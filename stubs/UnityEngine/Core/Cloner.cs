@@ -1,4 +1,4 @@
-// Stand-in for the engine's Instantiate: copies an object tree and its serialized fields, pointing references inside the original at the copy.
+// Stand-in for the engine's Instantiate: copies an object tree and its fields, remapping inner references.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -35,7 +35,6 @@ namespace UnityEngine
 
         internal MonoBehaviour owner;
         internal IEnumerator root;
-        internal string methodName;
         internal bool done;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         object wait;
@@ -43,7 +42,7 @@ namespace UnityEngine
         int yieldFrame;
         Phase yieldPhase;
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!owner.gameObject.activeInHierarchy)
@@ -51,7 +50,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, root = routine };
             co.stack.Push(routine);
             running.Add(co);
             co.Advance(Engine.phase);

@@ -12,11 +12,9 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float fixedTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
-        public static float realtimeSinceStartup => unscaledTime;
         public static float timeSinceLevelLoad => time - Engine.levelLoadTime;
         public static int frameCount { get; internal set; }
     }
@@ -58,7 +56,7 @@ namespace UnityEngine
             for (int i = 0; i < objects.Count; i++) if (!objects[i].destroyed) yield return objects[i];
         }
 
-        // Stand-ins with state of their own start afresh with the engine, as in a new process.
+        // Stand-ins with state of their own reset with the engine.
         public static event Action Resetting;
 
         public static void Reset()
@@ -67,7 +65,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); destroyQueue.Clear(); invokes.Clear(); startQueue.Clear(); pending.Clear(); pendingSet.Clear();
             Coroutine.running.Clear();
             buildDepth = assetDepth = 0;
-            Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.fixedTime = 0;
+            Time.time = Time.deltaTime = Time.unscaledTime = Time.fixedTime = 0;
             now = unscaledNow = fixedNow = 0;
             Time.frameCount = 0; Time.timeScale = 1; Time.fixedDeltaTime = 0.02f; levelLoadTime = 0;
             Random.InitState(0); // each run draws the same numbers, as a fresh host does
@@ -81,10 +79,10 @@ namespace UnityEngine
             PlayerPrefs.Load();
         }
 
-        // The game's scripts may not be loaded yet (nothing names them): the assemblies beside the program are looked at too.
+        // The assemblies beside the program count too: the game's scripts may not be loaded yet.
         public static void Boot()
         {
-            // A test runner may load one assembly twice (in two load contexts): the first is kept.
+            // A test runner may load an assembly twice: the first is kept.
             var assemblies = AppDomain.CurrentDomain.GetAssemblies().GroupBy(a => a.GetName().Name).ToDictionary(g => g.Key, g => g.First());
             foreach (string file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
             {
@@ -97,8 +95,7 @@ namespace UnityEngine
                 foreach (Type t in a.GetTypes())
                     foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute)) && m.GetParameters().Length == 0) calls.Add(m);
-            foreach (MethodInfo m in calls.OrderByDescending(m => m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>().loadType))
-                m.Invoke(null, null);
+            foreach (MethodInfo m in calls) m.Invoke(null, null);
         }
 
         public static void Run(float seconds)
@@ -111,7 +108,6 @@ namespace UnityEngine
         {
             SceneManagement.SceneManager.LoadPending();
             Time.frameCount++;
-            Time.unscaledDeltaTime = (float)FrameTime;
             Time.unscaledTime = (float)(unscaledNow += FrameTime);
             Time.deltaTime = (float)FrameTime * Time.timeScale;
             Time.time = (float)(now += FrameTime * Time.timeScale);
@@ -187,7 +183,7 @@ namespace UnityEngine
             }
         }
 
-        // Finds a message method (private ones and base classes' too) and calls it; a method without parameters takes any message.
+        // Calls a message method (private or inherited too); one without parameters takes any message.
         public static object Call(MonoBehaviour mb, string method, params object[] args)
         {
             MethodInfo m = Find(mb.GetType(), method, args.Length);
@@ -213,7 +209,7 @@ namespace UnityEngine
             return methods[(type, name, argCount)] = best;
         }
 
-        // Calls a message by name on every active, enabled MonoBehaviour (networking callbacks and the like).
+        // Calls a message on every active, enabled MonoBehaviour.
         public static void Broadcast(string method, params object[] args)
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
@@ -240,7 +236,7 @@ namespace UnityEngine
             }
         }
 
-        // Brings the Awake/OnEnable/OnDisable state of an object and its children in line with its activity.
+        // Calls Awake/OnEnable/OnDisable as the object's (and children's) activity requires.
         internal static void Refresh(GameObject go)
         {
             if (go.isAsset || go.destroyed) return;

@@ -13,7 +13,6 @@ namespace UnityEngine
         internal Func<GameObject> builder;
         Transform t;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, null) { }
         public GameObject(string name, params Type[] components)
         {
@@ -50,9 +49,8 @@ namespace UnityEngine
             if (type == typeof(Transform)) return t;
             if (type == typeof(RectTransform)) return t as RectTransform ?? ReplaceTransform();
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (need != null && GetComponent(need) == null)
-                        AddComponent(need == typeof(Collider) ? typeof(BoxCollider) : need);
+                if (GetComponent(r.m_Type0) == null)
+                    AddComponent(r.m_Type0 == typeof(Collider) ? typeof(BoxCollider) : r.m_Type0);
             Component c = Attach(type);
             Engine.Refresh(this);
             return c;
@@ -128,7 +126,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Engine.Live().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
     }
@@ -143,7 +140,6 @@ namespace UnityEngine
         public bool CompareTag(string tag) => go.tag == tag;
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
@@ -166,20 +162,11 @@ namespace UnityEngine
     {
         internal bool awoken, onEnabled, started, retired;
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Coroutine.Start(this, routine, null);
-        public Coroutine StartCoroutine(string methodName, object value = null)
-        {
-            object r = Engine.Call(this, methodName, value == null ? Array.Empty<object>() : new[] { value });
-            return r is IEnumerator e ? Coroutine.Start(this, e, methodName) : null;
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => Coroutine.Start(this, routine);
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (Coroutine c in Coroutine.running.Where(c => c.owner == this && c.root == routine).ToArray()) c.Stop();
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in Coroutine.running.Where(c => c.owner == this && c.methodName == methodName).ToArray()) c.Stop();
         }
         public void StopAllCoroutines()
         {
@@ -190,8 +177,5 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate });
         public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public bool IsInvoking() => Engine.invokes.Any(i => i.owner == this);
-        public bool IsInvoking(string methodName) => Engine.invokes.Any(i => i.owner == this && i.method == methodName);
     }
 }

@@ -1,8 +1,8 @@
 // Stand-in for the engine's Input: mouse and touches fed by the host; button down/up derive from frame changes.
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum TouchPhase { Began, Moved, Ended }
+    public enum KeyCode { Escape = 27 }
 
     public struct Touch
     {
@@ -25,7 +25,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => button == 0 && held && !wasHeld;
         public static bool GetMouseButtonUp(int button) => button == 0 && !held && wasHeld;
         public static int touchCount => current.Length;
-        public static Touch[] touches => (Touch[])current.Clone();
         public static Touch GetTouch(int index) => current[index];
         public static bool GetKeyDown(KeyCode key) => false;
 

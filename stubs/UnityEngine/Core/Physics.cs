@@ -1,4 +1,4 @@
-// Stand-in for the engine's physics and camera: box overlap triggers each fixed step, raycasts on boxes, a perspective camera.
+// Stand-in for the engine's physics and camera: box triggers each fixed step, box raycasts, a perspective camera.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -7,7 +7,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
         internal bool Live => !destroyed && enabled && go.activeInHierarchy;
@@ -46,7 +45,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public GameObject gameObject => collider?.gameObject;
-        public Transform transform => collider?.transform;
     }
 
     public static class Physics
@@ -98,7 +96,7 @@ namespace UnityEngine
                 if (!Hit(c, ray, out float d) || d > best) continue;
                 best = d;
                 any = true;
-                hitInfo = new RaycastHit { point = ray.origin + ray.direction * d, distance = d, collider = c, transform = c.transform };
+                hitInfo = new RaycastHit { collider = c };
             }
             return any;
         }

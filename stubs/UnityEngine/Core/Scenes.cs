@@ -9,7 +9,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
     }
 
     public static class Resources
@@ -71,13 +70,12 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager
     {
         static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
-        static Scene active = new Scene { buildIndex = -1 };
+        static Scene active;
         static string pendingName;
         static AsyncOperation pendingOp;
 
@@ -87,7 +85,7 @@ namespace UnityEngine.SceneManagement
         internal static void Clear()
         {
             scenes.Clear();
-            active = new Scene { buildIndex = -1 };
+            active = default;
             pendingName = null; pendingOp = null;
             activeSceneChanged = null;
         }
@@ -114,7 +112,7 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject go in Engine.Live().Where(g => g.transform.parent == null && !g.keepOnLoad).ToArray())
                 Engine.DestroyNow(go);
             Scene old = active;
-            active = new Scene { name = name, buildIndex = index };
+            active = new Scene { name = name };
             Engine.levelLoadTime = Time.time;
             Engine.Build(() => { scenes[index].build(); return 0; });
             if (op != null) op.isDone = true;

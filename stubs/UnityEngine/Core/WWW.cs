@@ -38,6 +38,5 @@ namespace UnityEngine
         }
         public override bool keepWaiting => !isDone;
         public string text => isDone && task.IsCompletedSuccessfully ? task.Result : "";
-        public string error => isDone && task.IsFaulted ? task.Exception.InnerException.Message : null;
     }
 }

@@ -5,8 +5,8 @@ namespace UnityEngine
 {
     public struct Keyframe
     {
-        public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; }
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     public class AnimationCurve
@@ -14,11 +14,6 @@ namespace UnityEngine
         readonly List<Keyframe> list = new List<Keyframe>();
         public AnimationCurve(params Keyframe[] keys) { foreach (var k in keys) AddKey(k); }
 
-        public Keyframe[] keys
-        {
-            get => list.ToArray();
-            set { list.Clear(); foreach (var k in value) AddKey(k); }
-        }
         public int length => list.Count;
         public Keyframe this[int i] => list[i];
 
@@ -39,7 +34,6 @@ namespace UnityEngine
             int i = AddKey(key);
             return i >= 0 ? i : AddKey(old);
         }
-        public void RemoveKey(int index) { list.RemoveAt(index); }
 
         public float Evaluate(float t)
         {

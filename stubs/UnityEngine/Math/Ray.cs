@@ -3,18 +3,13 @@ namespace UnityEngine
 {
     public struct Ray
     {
-        Vector3 dir;
         public Vector3 origin;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
-        public Vector3 direction { get => dir; set => dir = value.normalized; }
-        public Vector3 GetPoint(float distance) => origin + dir * distance;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+        public Vector3 direction { get; }
     }
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
-        public float distance;
         public Collider collider;
-        public Transform transform;
     }
 }

@@ -17,7 +17,7 @@ namespace UnityEngine
         public Material sharedMaterial;
         public int sortingOrder, sortingLayerID;
 
-        // As in the engine, the first read gives this renderer its own copy of the shared material.
+        // As in the engine, the first read gives this renderer its own material copy.
         public Material material
         {
             get

@@ -1,4 +1,4 @@
-// Stand-in for the engine's UI event system: the pointer is never over the UI (made on first use if the scene has none).
+// Stand-in for the engine's UI event system: the pointer is never over the UI.
 namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour
