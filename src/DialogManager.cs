@@ -31,20 +31,22 @@ public class DialogManager : PanelManagerBase
 
 	public Dialog ShowGenericDialog(string title, string message, string button)
 	{
-		Dialog dialog = getPanel<Dialog>(dialogPrefab);
-		dialog.Title = title;
-		dialog.Message = message;
-		dialog.ConfirmButtonLabel = button;
-		return dialog;
+		return show(dialogPrefab, title, message, button);
 	}
 
 	public ConfirmationDialog ShowConfirmationDialog(string title, string message, string ok, string cancel)
 	{
-		ConfirmationDialog dialog = getPanel<ConfirmationDialog>(confirmationDialogPrefab);
+		ConfirmationDialog dialog = show(confirmationDialogPrefab, title, message, ok);
+		dialog.CancelButtonLabel = cancel;
+		return dialog;
+	}
+
+	private T show<T>(T prefab, string title, string message, string button) where T : Dialog
+	{
+		T dialog = getPanel(prefab);
 		dialog.Title = title;
 		dialog.Message = message;
-		dialog.ConfirmButtonLabel = ok;
-		dialog.CancelButtonLabel = cancel;
+		dialog.ConfirmButtonLabel = button;
 		return dialog;
 	}
 }

@@ -33,11 +33,7 @@ public class Enemy : MonoBehaviour
         List<Tower> towers = player.Towers;
         if (towers.Count == 0) return;
 
-        List<Tower> allTowers = new List<Tower>();
-        foreach (Tower tower in Tower.GetAll())
-        {
-            if (tower != null) allTowers.Add(tower);
-        }
+        List<Tower> allTowers = GameplayStorage.Towers.FindAll(tower => tower != null);
 
         foreach (Tower tower in towers)
         {

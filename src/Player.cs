@@ -38,15 +38,7 @@ public class Player : Photon.PunBehaviour
 
     public List<Tower> Towers
     {
-        get
-        {
-            List<Tower> towers = new List<Tower>();
-            foreach (Tower tower in GameplayStorage.Towers)
-            {
-                if (tower != null && Owns(tower)) towers.Add(tower);
-            }
-            return towers;
-        }
+        get { return GameplayStorage.Towers.FindAll(tower => tower != null && Owns(tower)); }
     }
 
     public int UnitCount

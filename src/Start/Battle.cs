@@ -17,16 +17,18 @@ using Object = UnityEngine.Object;
 public static class Battle
 {
     // Index: the camera level id of CameraController.
-    static readonly string[] scenes = { "TutorialScene", "BattleOne", "BattleTwo", "BattleThree", "BattleFour", "BattleFive" };
+    public static readonly string[] Scenes = { LevelsNames.TutorialSceneName, LevelsNames.BattleSceneName, LevelsNames.BattleSceneTwoName,
+        LevelsNames.BattleSceneThreeName, LevelsNames.BattleSceneFourName, LevelsNames.BattleSceneFiveName };
     const float Pitch = 60, Height = 16;
     const string Fx = "Battle/Fx";
 
     public static void Register()
     {
-        foreach (string s in scenes) SceneManager.Register(s, () => Scene(s));
+        foreach (string s in Scenes) SceneManager.Register(s, () => Scene(s));
         Resources.Register("Player", LocalPlayer);
         Resources.Register("Bot", () => Go("Bot", null, typeof(Player), typeof(Enemy), typeof(PhotonView), typeof(AudioSource)));
-        foreach (string k in new[] { "", "Z", "X", "H", "V", "P" }) Resources.Register(k + "UnitSocket", () => Unit(k + "UnitSocket"));
+        foreach (string n in new[] { ObjectsNames.UnitName, ObjectsNames.UnitNameZ, ObjectsNames.UnitNameX,
+            ObjectsNames.UnitNameH, ObjectsNames.UnitNameV, ObjectsNames.UnitNameP }) Resources.Register(n, () => Unit(n));
         foreach (string k in new[] { "", "Z", "C", "H", "V", "P" })
             for (int l = 1; l <= 5; l++) { string n = k + "tower" + l; Resources.Register(n, () => Model(n)); }
         foreach (string n in new[] { "TowerFire", "TowerNapalm" }) Resources.Register(n, () => Go(n, null, typeof(PhotonView), typeof(ParticleSystem)));
@@ -112,7 +114,7 @@ public static class Battle
             }
         if (name == LevelsNames.TutorialSceneName) Tutorial(m, tutorial);
 
-        GameObject g = Go("GameManager", null, typeof(PhotonView), typeof(TowarIOGameManager), typeof(Gameplay), typeof(EffectFactory), typeof(GameplayCardService));
+        GameObject g = Go(ObjectsNames.GameManager, null, typeof(PhotonView), typeof(TowarIOGameManager), typeof(Gameplay), typeof(EffectFactory), typeof(GameplayCardService));
         var manager = g.GetComponent<TowarIOGameManager>();
         manager.playerPrefab = Prefab("Player");
         manager.aiPrefab = Prefab("Bot");
@@ -183,8 +185,8 @@ public static class Battle
         GameObject cam = Tagged(Go(ObjectsNames.Camera, rig.transform, typeof(Camera), typeof(CameraController), typeof(AudioSource)), "MainCamera");
         cam.transform.localRotation = Quaternion.Euler(Pitch, 45, 0);
         var cc = cam.GetComponent<CameraController>();
-        cc.startCamera = scenes.Select(s => new CameraStartPosition { cameraStartPosition = "1234".Select(c => View(MapOf(s).Find(c))).ToArray() }).ToArray();
-        cc.maxCamera = scenes.Select(s =>
+        cc.startCamera = Scenes.Select(s => new CameraStartPosition { cameraStartPosition = "1234".Select(c => View(MapOf(s).Find(c))).ToArray() }).ToArray();
+        cc.maxCamera = Scenes.Select(s =>
         {
             Vector3 lo = View(Vector3.zero), hi = View(new Vector3(MapOf(s).W - 1, 0, MapOf(s).H - 1));
             return new MaxCameraPosition { maxCameraPosition = new[] { hi.x, lo.x, hi.z, lo.z } };

@@ -52,7 +52,7 @@ public static class Content
 			string path = "CardEffects/" + f[1];
 			Resources.Register(path, () => cardPrefab(f));
 			var card = ScriptableObject.CreateInstance<CardAsset>().Set("nameKey", f[1], "actionKey", f[1] + "-action",
-				"rarity", rarities.First(r => r.NameKey == f[2]), "image", Make.Sprite(f[1]), "prefab", Resources.Load<GameObject>(path));
+				"rarity", Rarity(f[2]), "image", Make.Sprite(f[1]), "prefab", Resources.Load<GameObject>(path));
 			card.name = f[1];
 			cards.Add(card);
 		}

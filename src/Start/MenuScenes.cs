@@ -46,7 +46,7 @@ public static class MenuScenes
 		camera.AddComponent<Camera>();
 		camera.AddComponent<AudioSource>();
 
-		var lobby = new GameObject("LobbyManager");
+		var lobby = new GameObject(ObjectsNames.LobbyManager);
 		var audio = lobby.AddComponent<AudioSource>();
 		lobby.AddComponent<PhotonView>();
 		var launcher = lobby.AddComponent<Launcher>();
@@ -107,8 +107,8 @@ public static class MenuScenes
 			page.gameObject.AddComponent<LevelItem>().Set("parentObject", level, "itemId", i + 1, "completeColor", new[] { Color.gray, Color.yellow },
 				"levelBackIcon", page.gameObject.AddComponent<Image>(), "lockedItem", Make.Text("Locked", page, "Locked").gameObject,
 				"unlockedItem", Make.Text("Unlocked", page, "Unlocked").gameObject, "trophiesRequired", Make.Text("TrophiesRequired", page)));
-		string[] maps = { "BattleOne", "BattleTwo", "BattleThree", "BattleFour", "BattleFive" };
-		var mapsPanel = Make.Pages("MapsPanel", canvas, 5, i => "Map" + (i + 1), (i, page) => Make.Text("Name", page, maps[i]));
+		string[] maps = Battle.Scenes.Skip(1).ToArray();
+		var mapsPanel = Make.Pages("MapsPanel", canvas, maps.Length, i => "Map" + (i + 1), (i, page) => Make.Text("Name", page, maps[i]));
 		progress.gameObject.SetActive(false);
 		mapsPanel.gameObject.SetActive(false);
 
