@@ -7,7 +7,7 @@ using UnityEngine.Purchasing;
 using UTNotifications;
 using Xunit;
 
-// Issue 13 job 2 (and issues 9, 7): the main menu: name, skins, settings, panels, texts, notifications.
+// Issue 13 job 2 (and issues 9, 7, 16): the main menu: name, skins, settings, panels, texts, notifications.
 public class MenuTests
 {
     // The screen, with no "[key]" placeholder from a missing string.
@@ -104,6 +104,26 @@ public class MenuTests
         finally { Console.SetError(err); }
         Assert.Matches("Leaderboards:\\s+YOUR_LEADERBOARD_ID \\d+", log.ToString());
         Assert.Matches("Achievements:\\s+\\S+ 100%", log.ToString()); // level 1 reached
+    }
+
+    [Fact]
+    public void AnOutdatedVersionsUpdateButtonOpensTheStoreListing()
+    {
+        string file = Path.Combine(AppContext.BaseDirectory, "gamesparks.txt"), config = File.ReadAllText(file);
+        var log = new StringWriter();
+        TextWriter err = Console.Error;
+        File.WriteAllText(file, config.Replace("game_version 14", "game_version 15"));
+        // The menu checks the version once a process, as a new start would.
+        typeof(Telsafen.Kepler.Photon.Launcher).GetField("hasCheckedGameVersion", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+        Console.SetError(log);
+        try
+        {
+            using var g = Menu();
+            Assert.Contains("Dialog(Clone)/Title: \"Update available\"", g.Screen);
+            g.Do("click OkButton");
+        }
+        finally { Console.SetError(err); File.WriteAllText(file, config); }
+        Assert.Contains("OpenURL: market://details?id=", log.ToString());
     }
 
     [Fact]

@@ -18,6 +18,7 @@ namespace GameSparks.Core
 
         private static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
         private static Dictionary<string, string> config;
+        static GSAccount() => Engine.Resetting += () => config = null;
 
         private static string DataDir => Application.persistentDataPath;
         internal static string FilePath => Path.Combine(DataDir, "gamesparks.json");
