@@ -7,7 +7,7 @@ using UnityEngine.Purchasing;
 using UTNotifications;
 using Xunit;
 
-// Issue 13 job 2 (and issues 9, 7, 16): the main menu: name, skins, settings, panels, texts, notifications.
+// Issue 13 job 2 (and issues 9, 7, 16, 17): the main menu: name, skins, settings, panels, texts, notifications.
 public class MenuTests
 {
     // The screen, with no "[key]" placeholder from a missing string.
@@ -127,14 +127,21 @@ public class MenuTests
     }
 
     [Fact]
-    public void LauncherSchedulesTheReminderForTheLevel()
+    public void AStartSchedulesTheTutorialsOrTheLevelsReminder()
     {
-        using var g = Menu();
+        using var g = new Game();
+        g.Do("wait 2");
+        ScheduledNotification n = Manager.Instance.Scheduled.Single(); // first start: the tutorial's
+        Assert.Equal(82800, n.TriggerInSeconds);
+        Assert.Equal("Learn to conquer towers in a short tutorial!", n.Text);
+        g.Do("click SkipTutorial", "wait 1");
+        g.Restart();
+        g.Do("wait 3");
         Assert.Empty(Manager.Instance.Scheduled); // level 0 after the tutorial: none
         g.Do("click SettingsButton", "click FacebookButton");
         g.Restart();
         g.Do("wait 3");
-        ScheduledNotification n = Manager.Instance.Scheduled.Single();
+        n = Manager.Instance.Scheduled.Single();
         Assert.Equal(82800, n.TriggerInSeconds);
         Assert.Equal("Your towers are waiting. Win a battle to reach the next level!", n.Text);
     }

@@ -22,6 +22,7 @@ public static class MenuScenes
 		Make.Add<SocialAutoLogin>("SocialAutoLogin");
 		Make.Add<AdsController>("AdsController");
 		Make.Add<AmplitudeAnalytics>("AmplitudeAnalytics");
+		Make.Go("Notifications", null, typeof(NotificationController));
 		var panels = Make.Add<PanelManager>("PanelManager").Set("cardActivationPanelPrefab", Panels.Load<CardActivationPanel>(),
 			"cardInfoPanelPrefab", Panels.Load<CardInfoPanel>(), "cardManagementPanelPrefab", Panels.Load<CardManagementPanel>(),
 			"cardSelectionPanelPrefab", Panels.Load<CardSelectionPanel>(), "openCardPacksPanelPrefab", Panels.Load<OpenCardPacksPanel>(),
@@ -145,6 +146,5 @@ public static class MenuScenes
 			"nonConnectTextBanner", offlineBanner, "startButton", battle, "dailySound", Make.Clip("DailyBonus"));
 
 		Make.Go("Store", null, typeof(CardsIAPPurchaseHandler), typeof(StoreAnalyticsHandler));
-		Make.Go("Notifications", null, typeof(NotificationController));
 	}
 }
