@@ -183,4 +183,16 @@ public class CardPlayTests
         Assert.Equal(owned - 1, inventory.GetNumberOwned(card));
         Assert.DoesNotContain(ListItem(card.NameKey), g.Screen);
     }
+
+    [Fact]
+    public void ASpentCardIsNoLongerOffered()
+    {
+        using Game g = Match("card-poison");
+        Ready(g, "card-poison");
+        Use(g, "card-poison", Mine);
+        g.Do("wait 2.1", "click LeaveButton", "wait 3", "click ControlPanel/CardsButton");
+        Assert.DoesNotContain("card-poison", g.Screen);
+        g.Do("click CloseCollectionButton", "click BattleButton", "wait 1");
+        Assert.DoesNotContain("card-poison", g.Screen);
+    }
 }

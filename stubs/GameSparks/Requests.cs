@@ -121,7 +121,7 @@ namespace GameSparks.Api.Requests
     {
         internal override void Answer(GSAccount a, AccountDetailsResponse r)
         {
-            r.VirtualGoods = new GSData(a.Goods.ToDictionary(g => g.Key, g => (object)(double)g.Value));
+            r.VirtualGoods = new GSData(a.Goods.Where(g => g.Value > 0).ToDictionary(g => g.Key, g => (object)(double)g.Value));
             r.ScriptData.BaseData["receivedLoginCards"] = a.ReceivedLoginCards;
             if (a.ReceivedLoginCards) { a.ReceivedLoginCards = false; a.Save(); }
         }

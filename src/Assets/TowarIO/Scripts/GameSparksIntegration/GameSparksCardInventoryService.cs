@@ -81,9 +81,9 @@ namespace Assets.TowarIO.Scripts.GameSparksIntegration
 							      return;
 						      }
 
-						      // rarityCounts is rebuilt from scratch. inventory is only
-						      // overwritten key by key, so a card absent from the response keeps
-						      // its old count.
+						      // inventory and rarityCounts are rebuilt from scratch, so a card
+						      // absent from the response is no longer owned.
+						      inventory.Clear();
 						      rarityCounts.Clear();
 
 						      if (Debug.isDebugBuild)
