@@ -181,9 +181,10 @@ public class PopUp : MonoBehaviour
 
     public void TauntTower()
     {
-        // The pop-up hides before the local player's fury is activated on this tower.
+        // The pop-up hides before the local player's fury is activated on this tower, unless
+        // it opened while fury was locked.
         PopUpTower.PopUpHide();
-        Player.GetLocalPlayer().ActivateFury(popUpTower, 1f);
+        if (!furyLocked) Player.GetLocalPlayer().ActivateFury(popUpTower, 1f);
     }
 
     public void ClosePopUp()

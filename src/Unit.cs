@@ -245,7 +245,7 @@ public class Unit: PunBehaviour, IUnitCount, IOwnedObject
 		}
 		
 		for (int i=0; i<unitCount; i++) {
-			if (tower.OwnerId != ownerId) {
+			if (tower.OwnerId != ownerId && (tower.OwnerId != ownerFriendId || string.IsNullOrEmpty(tower.OwnerId))) {
 				tower.UnitCount -= 1;
 				if (tower.UnitCount <= 0) {
 					tower.TowerCapture(ownerId);

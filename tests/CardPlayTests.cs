@@ -164,6 +164,17 @@ public class CardPlayTests
     }
 
     [Fact]
+    public void ACardsTargetTapSendsNoUnits()
+    {
+        using Game g = Match("card-strike");
+        Ready(g, "card-strike");
+        g.Do("tap " + Mine.name);
+        Assert.Equal(1, Me.SelectedTowerCount);
+        Use(g, "card-strike", Free[0]);
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Unit>(), u => Me.Owns(u));
+    }
+
+    [Fact]
     public void CardFromAPackIsShownOwnedPlayedAndSpent()
     {
         using var g = new Game();

@@ -4,7 +4,7 @@ using System.Linq;
 using Telsafen.Kepler.Client.Storage;
 using Xunit;
 
-// Issue 13 job 4 (without the cards), issues 10 and 11: a bot match on BattleOne, played as a player; the player
+// Issue 13 job 4 (without the cards), issues 10, 11 and 18: a bot match on BattleOne, played as a player; the player
 // starts at Tower_12_9, its neighbours on the roads are Tower_12_6 and Tower_8_9, the bot Kazenmi at Tower_12_0.
 public class MatchTests
 {
@@ -19,6 +19,7 @@ public class MatchTests
         Directory.CreateDirectory(dir);
         File.WriteAllText(Path.Combine(dir, "gamesparks.json"), "{\"Trophies\":" + trophies + "}");
         var g = new Game(dir);
+        GameplayStorage.lastTauntTime = -1000f; // no taunt yet, as in a new process
         g.Do("wait 2", "click SkipTutorial", "wait 3", "click DailyPackButton", "click ClosePacksButton", "click BattleButton", "wait 1",
             "click StartBattleButton", online ? "wait 13" : "wait 3");
         Assert.True(Me.Owns(T("Tower_12_9")));
@@ -100,6 +101,33 @@ public class MatchTests
         Assert.True(T("Tower_12_0").transform.Find("particleTaunt").gameObject.activeSelf);
         g.Do("hold Tower_12_0 0.6", "click ClosePopUp", "wait 1");
         Assert.DoesNotContain("PopUp(Clone)", g.Screen);
+    }
+
+    [Fact]
+    public void ATauntWithinTheCooldownActivatesNoFury()
+    {
+        using var g = Match();
+        g.Do("hold Tower_12_0 0.6", "click Taunt");
+        float first = GameplayStorage.lastTauntTime;
+        g.Do("wait 4", "hold Tower_12_0 0.6", "click Taunt", "wait 1");
+        Assert.Equal(first, GameplayStorage.lastTauntTime);
+        Assert.DoesNotContain("PopUp(Clone)", g.Screen);
+        g.Do("wait 6", "hold Tower_12_0 0.6", "click Taunt");
+        Assert.True(GameplayStorage.lastTauntTime > first);
+    }
+
+    [Fact]
+    public void UnitsSentToAnAllysTowerReinforceIt()
+    {
+        using var g = Match();
+        string bot = T("Tower_12_0").OwnerId;
+        g.Do("wait 2", "hold Tower_12_0 0.6", "click AddAlliance", "wait 0.5");
+        Tower ally = T("Tower_12_6");
+        ally.TowerCapture(bot); // as if the ally had taken it
+        int sent = T("Tower_12_9").UnitCount;
+        g.Do("tap Tower_12_9", "tap Tower_12_6", "wait 3");
+        Assert.Equal(bot, ally.OwnerId);
+        Assert.True(ally.UnitCount >= sent);
     }
 
     [Fact]

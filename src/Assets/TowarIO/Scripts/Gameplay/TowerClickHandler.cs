@@ -103,10 +103,12 @@ namespace Assets.TowarIO.Scripts.Gameplay
 				{
 					// Records this tap as the possible first half of a double tap.
 					doubleClickTower = tower;
+					// A listener may change the flag, so it is read before the event.
+					bool defaultBehaviour = !disableDefaultBehaviour;
 					clickTowerEvent.Invoke(tower);
 					doubleClickTime = Time.time;
 					
-					if (!disableDefaultBehaviour)
+					if (defaultBehaviour)
 					{
 						if (player.Owns(tower))
 						{
