@@ -4,7 +4,7 @@ using System.Linq;
 using Telsafen.Kepler.Client.Storage;
 using Xunit;
 
-// Issue 13 job 4 (without the cards), issues 10, 11 and 18: a bot match on BattleOne, played as a player; the player
+// Issue 13 job 4 (without the cards), issues 10, 11, 18 and 20: a bot match on BattleOne, played as a player; the player
 // starts at Tower_12_9, its neighbours on the roads are Tower_12_6 and Tower_8_9, the bot Kazenmi at Tower_12_0.
 public class MatchTests
 {
@@ -70,6 +70,23 @@ public class MatchTests
         Assert.Equal(4, Me.percentUnits);
         g.Do("click Send100");
         Assert.Equal(1, Me.percentUnits);
+    }
+
+    [Fact]
+    public void DragStopsAtTheMapsEdgesAndPinchZoomsWithinTheLimits()
+    {
+        using var g = Match();
+        Assert.Contains("camera at (5.5, 16, 2.5) fov 27", g.Screen);
+        g.Do("drag 100 0");
+        Assert.Contains("camera at (4.5, 16, 2.5) fov 27", g.Screen);
+        g.Do("drag 5000 5000");
+        Assert.Contains("camera at (-6.5, 16, 2.5)", g.Screen);
+        g.Do("drag -10000 -10000");
+        Assert.Contains("camera at (5.5, 16, -6.5)", g.Screen);
+        g.Do("pinch 2");
+        Assert.Contains("fov 18", g.Screen);
+        g.Do("pinch 0.5");
+        Assert.Contains("fov 27", g.Screen); // 26 + one tower
     }
 
     [Fact]

@@ -184,6 +184,7 @@ public static class Battle
         GameObject rig = Go("CameraRig", g.transform);
         GameObject cam = Tagged(Go(ObjectsNames.Camera, rig.transform, typeof(Camera), typeof(CameraController), typeof(AudioSource)), "MainCamera");
         cam.transform.localRotation = Quaternion.Euler(Pitch, 45, 0);
+        cam.GetComponent<Camera>().fieldOfView = 27; // inside CameraController's limits: 26 + the first tower
         var cc = cam.GetComponent<CameraController>();
         cc.startCamera = Scenes.Select(s => new CameraStartPosition { cameraStartPosition = "1234".Select(c => View(MapOf(s).Find(c))).ToArray() }).ToArray();
         cc.maxCamera = Scenes.Select(s =>

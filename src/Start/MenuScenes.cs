@@ -77,6 +77,8 @@ public static class MenuScenes
 				"unlockObject", Make.Text("Unlocked", page, "Unlocked").gameObject, "iapButton", buy, "skin", (Skin)i);
 		}, true, prev, next);
 		skins.gameObject.AddComponent<SkinPanelScrollChangeHandler>().Set("battleButton", battle);
+		prev.transform.SetParent(skins.transform, false); // the arrows show and hide with the skin panel
+		next.transform.SetParent(skins.transform, false);
 
 		var progressButton = Make.Button("ProgressButton", c, launcher.ShowProgressBar);
 		var mapsButton = Make.Button("MapsButton", c, launcher.ShowMapsPanel);

@@ -135,6 +135,12 @@ public class GameHost
     {
         var sb = new StringBuilder();
         foreach (GameObject g in Engine.AllObjects.Where(o => o.transform.parent == null && o.activeSelf)) Print(g, sb);
+        Camera cam = Camera.main;
+        if (cam != null)
+        {
+            Vector3 p = cam.transform.position;
+            sb.Append(string.Format(Inv, "camera at ({0:0.#}, {1:0.#}, {2:0.#}) fov {3:0.#}\n", p.x, p.y, p.z, cam.fieldOfView));
+        }
         return sb.ToString();
     }
 
