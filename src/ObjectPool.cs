@@ -88,6 +88,7 @@ public class ObjectPool : InitializeableComponentBase
 				{
 					po = active.First.Value;
 					po.ReturnToPool();
+					inactive.Remove(po);
 				}
 				else if(poolFullBehavior == PoolFullBehavior.ThrowError)
 				{

@@ -77,18 +77,18 @@ public class RotateAround : MonoBehaviour, IHaveCenter
 		// Depending on the desired axis to rotate on, we move our vertices in that axis.
 		if (axis == Axis.X)
 		{
-			pos.y = z;
-			pos.z = x;
+			pos.y += z;
+			pos.z += x;
 		}
 		else if (axis == Axis.Y)
 		{
-			pos.x = x;
-			pos.z = z;
+			pos.x += x;
+			pos.z += z;
 		}
 		else // Axis.Z
 		{
-			pos.x = x;
-			pos.y = z;
+			pos.x += x;
+			pos.y += z;
 		}
 
 		return pos;

@@ -46,6 +46,7 @@ public class GameHost
                 case "hold": return Hold(w[1], F(w[2]));
                 case "drag": return Drag(F(w[1]), F(w[2]));
                 case "pinch": return Pinch(F(w[1]));
+                case "key": Input.PressKey(Enum.Parse<KeyCode>(w[1])); Engine.Frame(); return "";
                 case "screen": return Screen();
                 default: return "unknown command: " + w[0] + "\n";
             }
@@ -135,6 +136,7 @@ public class GameHost
     {
         var sb = new StringBuilder();
         foreach (GameObject g in Engine.AllObjects.Where(o => o.transform.parent == null && o.activeSelf)) Print(g, sb);
+        foreach (string label in GUILayout.Labels) sb.Append($"gui: \"{label}\"\n");
         Camera cam = Camera.main;
         if (cam != null)
         {

@@ -131,6 +131,8 @@ namespace UnityEngine
             Coroutine.Step(Coroutine.Phase.Update);
             Animator.Step();
             CallAll("LateUpdate");
+            GUILayout.Labels.Clear();
+            CallAll("OnGUI");
             Coroutine.Step(Coroutine.Phase.EndOfFrame);
             phase = Coroutine.Phase.Update;
             RunDestroys();

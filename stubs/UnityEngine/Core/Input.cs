@@ -15,6 +15,7 @@ namespace UnityEngine
     public static class Input
     {
         static bool held, wasHeld;
+        static KeyCode? key;
         static Touch[] current = new Touch[0];
 
         public static Vector3 mousePosition { get; private set; }
@@ -26,9 +27,11 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => button == 0 && !held && wasHeld;
         public static int touchCount => current.Length;
         public static Touch GetTouch(int index) => current[index];
-        public static bool GetKeyDown(KeyCode key) => false;
+        // A key pressed by the host is down for the next frame only.
+        public static void PressKey(KeyCode key) => Input.key = key;
+        public static bool GetKeyDown(KeyCode key) => Input.key == key;
 
-        internal static void EndFrame() => wasHeld = held;
-        internal static void Clear() { held = wasHeld = false; mousePosition = Vector3.zero; current = new Touch[0]; }
+        internal static void EndFrame() { wasHeld = held; key = null; }
+        internal static void Clear() { held = wasHeld = false; key = null; mousePosition = Vector3.zero; current = new Touch[0]; }
     }
 }

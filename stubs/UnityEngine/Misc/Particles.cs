@@ -12,6 +12,8 @@ namespace UnityEngine
         public static implicit operator MinMaxGradient(Color color) => default;
     }
 
+    // As in the engine, a particle system comes with its renderer.
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public class ParticleSystem : Component
     {
         // Modules are views on the system: setting through a copy changes it.
@@ -36,4 +38,6 @@ namespace UnityEngine
         public EmissionModule emission => new EmissionModule { ps = this };
         public void Play() { }
     }
+
+    public class ParticleSystemRenderer : Renderer { }
 }

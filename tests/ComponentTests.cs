@@ -1,0 +1,30 @@
+using UnityEngine;
+using Xunit;
+
+// Issue 21: components meant to be placed on a scene's objects, placed on objects and run for some frames.
+public class ComponentTests
+{
+    [Fact]
+    public void AFullPoolThatReturnsTheOldestHandsOutEachObjectOnce()
+    {
+        using var g = new Game();
+        var go = new GameObject("Pool");
+        go.SetActive(false); // filled before it wakes, as a scene would be
+        var pool = go.AddComponent<ObjectPool>().Set("prefab", new GameObject("Pooled", typeof(PooledObject)), "startingPoolSize", 0,
+            "maxPoolSize", 3, "poolFullBehavior", PoolFullBehavior.ReturnOldest);
+        for (int i = 0; i < 5; i++) pool.SpawnObject();
+        Assert.Equal(3, pool.NumActive);
+        Assert.Equal(0, pool.NumInactive);
+    }
+
+    [Fact]
+    public void RotateAroundCirclesItsCentre()
+    {
+        using var g = new Game();
+        var r = new GameObject("Moon").AddComponent<RotateAround>();
+        r.Center = new Vector3(1, 0, 0);
+        r.distance = 2;
+        g.Do("wait 0.5");
+        Assert.Equal(2f, (r.transform.position - r.Center).magnitude, 3);
+    }
+}
