@@ -18,6 +18,17 @@ public class MenuTests
         return s;
     }
 
+    // What the game logs (to standard error) while this runs.
+    static string Log(Action run)
+    {
+        var log = new StringWriter();
+        TextWriter err = Console.Error;
+        Console.SetError(log);
+        try { run(); }
+        finally { Console.SetError(err); }
+        return log.ToString();
+    }
+
     static Game Menu()
     {
         var g = new Game();
@@ -97,33 +108,30 @@ public class MenuTests
         Assert.DoesNotContain("MapsPanel", s = Seen(g));
         Assert.Contains("MainButtons/BattleButton", s);
 
-        var log = new StringWriter();
-        TextWriter err = Console.Error;
-        Console.SetError(log);
-        try { g.Do("wait 10", "click SettingsButton", "click FacebookButton", "wait 1", "click CloseSettingsButton", "click LeaderboardButton", "click AchievementsButton"); }
-        finally { Console.SetError(err); }
-        Assert.Matches("Leaderboards:\\s+YOUR_LEADERBOARD_ID \\d+", log.ToString());
-        Assert.Matches("Achievements:\\s+\\S+ 100%", log.ToString()); // level 1 reached
+        string log = Log(() => g.Do("wait 10", "click SettingsButton", "click FacebookButton", "wait 1", "click CloseSettingsButton", "click LeaderboardButton", "click AchievementsButton"));
+        Assert.Matches("Leaderboards:\\s+YOUR_LEADERBOARD_ID \\d+", log);
+        Assert.Matches("Achievements:\\s+\\S+ 100%", log); // level 1 reached
     }
 
     [Fact]
     public void AnOutdatedVersionsUpdateButtonOpensTheStoreListing()
     {
         string file = Path.Combine(AppContext.BaseDirectory, "gamesparks.txt"), config = File.ReadAllText(file);
-        var log = new StringWriter();
-        TextWriter err = Console.Error;
         File.WriteAllText(file, config.Replace("game_version 14", "game_version 15"));
         // The menu checks the version once a process, as a new start would.
         typeof(Telsafen.Kepler.Photon.Launcher).GetField("hasCheckedGameVersion", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
-        Console.SetError(log);
+        string log;
         try
         {
-            using var g = Menu();
-            Assert.Contains("Dialog(Clone)/Title: \"Update available\"", g.Screen);
-            g.Do("click OkButton");
+            log = Log(() =>
+            {
+                using var g = Menu();
+                Assert.Contains("Dialog(Clone)/Title: \"Update available\"", g.Screen);
+                g.Do("click OkButton");
+            });
         }
-        finally { Console.SetError(err); File.WriteAllText(file, config); }
-        Assert.Contains("OpenURL: market://details?id=", log.ToString());
+        finally { File.WriteAllText(file, config); }
+        Assert.Contains("OpenURL: market://details?id=", log);
     }
 
     [Fact]
