@@ -92,10 +92,10 @@ public class AdsController : MonoBehaviour, IAdsController, IService
 
     void onRewardedVideoFinished(ShowResult result)
     {
-        // The reward goes to whatever GameOver is in the scene. If none exists, only the finished
-        // event fires.
+        // The reward goes to whatever GameOver is in the scene, for a video watched to the end. If
+        // none exists, only the finished event fires.
         GameOver gameOver = FindObjectOfType<GameOver>();
-        if(gameOver != null)
+        if(gameOver != null && result == ShowResult.Finished)
         {
         	gameOver.AddDoubleCups();
         }

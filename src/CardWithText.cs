@@ -58,9 +58,10 @@ public class CardWithText : MonoBehaviour
 
         Color cardStartColor = this.background.color;
 
-        while (time <= this.textFadeDuration)
+        float t = 0f;
+        while (t < 1f)
         {
-            float t = time /  this.textFadeDuration;
+            t = Mathf.Clamp01(time /  this.textFadeDuration);
             textColor.a = Mathf.Lerp(startAlpha, endAlpha, t);
             this.cardDescription.color = textColor;
 

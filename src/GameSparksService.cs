@@ -131,8 +131,10 @@ public class GameSparksService : MonoBehaviour, IService {
 		}
 
 		//GameSparks already authenticated - invoke authenticated event
-		else if (GameSparks.Core.GS.Authenticated) {
+		else if (available && GameSparks.Core.GS.Authenticated) {
+			GameplayStorage.PlayerNameChangedEvent.RemoveListener(SetPlayerName);
 			GameplayStorage.PlayerNameChangedEvent.AddListener(SetPlayerName);
+			GameplayStorage.TrophiesIncreasedEvent.RemoveListener(onTrophiesIncreased);
 			GameplayStorage.TrophiesIncreasedEvent.AddListener(onTrophiesIncreased);
 			authenticatedEvent.Invoke();
 		
@@ -235,6 +237,7 @@ public class GameSparksService : MonoBehaviour, IService {
 				Debug.Log (debugName + "Player name set to " + GameplayStorage.PlayerName);
 			}
 		}
+		GameplayStorage.PlayerNameChangedEvent.RemoveListener(SetPlayerName);
 		GameplayStorage.PlayerNameChangedEvent.AddListener(SetPlayerName);
 		
 		//Update trophies if they've increased (note that they will not be increased server side without submitting an event)

@@ -39,6 +39,7 @@ public class GooglePlayGamesLogoutButton : MonoBehaviour
         if (this.gpsController != null && this.gpsController.IsAuthenticated)
         {
             this.setEnabled(true);
+            this.button.onClick.RemoveListener(new UnityEngine.Events.UnityAction(this.onClick));
             this.button.onClick.AddListener(new UnityEngine.Events.UnityAction(this.onClick));
         }
         else

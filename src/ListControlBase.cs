@@ -32,7 +32,7 @@ public abstract class ListControlBase : MonoBehaviour
 	/// <param name="itemData">Item data.</param>
 	public ListItemRendererBase GetItemRenderer(object itemData)
 	{
-		int index = data.IndexOf(itemData);
+		int index = filteredData.IndexOf(itemData);
 		if(index >= 0)
 		{
 			return renderers[index];
@@ -64,7 +64,7 @@ public abstract class ListControlBase : MonoBehaviour
 	/// <param name="itemData">Item data.</param>
 	public bool SelectItem(object itemData)
 	{
-		int index = data.IndexOf(itemData);
+		int index = filteredData.IndexOf(itemData);
 		if(index >= 0)
 		{
 			renderers[index].Select();
@@ -82,7 +82,7 @@ public abstract class ListControlBase : MonoBehaviour
 	/// <param name="itemData">Item data.</param>
 	public bool DeselectItem(object itemData)
 	{
-		int index = data.IndexOf(itemData);
+		int index = filteredData.IndexOf(itemData);
 		if(index >= 0)
 		{
 			renderers[index].IsSelected = false;
@@ -106,7 +106,7 @@ public abstract class ListControlBase : MonoBehaviour
 
 	public void RemoveItem(object itemData)
 	{
-		int index = data.IndexOf(itemData);
+		int index = filteredData.IndexOf(itemData);
 		if(index >= 0)
 		{
 			RemoveItem(index);
@@ -122,7 +122,8 @@ public abstract class ListControlBase : MonoBehaviour
 		
 		Destroy(renderers[index].gameObject);
 		renderers.RemoveAt(index);
-		data.RemoveAt(index);
+		data.Remove(filteredData[index]);
+		if(filteredData != data) filteredData.RemoveAt(index);
 	}
 
 	/// <summary>
@@ -191,7 +192,7 @@ public abstract class ListControlBase : MonoBehaviour
 		set
 		{
 			filter = value;
-			applyFilter();
+			if(data != null) applyFilter();
 		}
 	}
 	
@@ -201,7 +202,7 @@ public abstract class ListControlBase : MonoBehaviour
 		{
 			if(selectedRenderers.Count > 0)
 			{
-				return selectedRenderers[0];
+				return selectedRenderers[0].Data;
 			}
 			else
 			{

@@ -120,7 +120,7 @@ public class ObjectPool : InitializeableComponentBase
 			Initialize();
 		}
 		
-		return SpawnObject(activateImmediately).GetComponent<T>();
+		return SpawnObject(activateImmediately)?.GetComponent<T>();
 	}
 
 	protected virtual void returnObjectToPool(PooledObject po)

@@ -319,13 +319,13 @@ public class OpenCardPacksPanel : Panel
         currentTaps = 0;
         pendingCards = null;
 
+        // reenable particles; updatePacksOwned hides them again when no pack is left
+        this.tapParticlesEffect.gameObject.SetActive(true);
+
         this.updatePacksOwned();
 
         // re-enable close button
         this.closeButton.interactable = true;
-
-        // reenable particles
-        this.tapParticlesEffect.gameObject.SetActive(true);
 
         this.hideRareEffectEvent.Invoke();
 

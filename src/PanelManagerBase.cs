@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Linq;
 using UnityEngine.Events;
 
 public class PanelManagerBase : MonoBehaviour
@@ -25,7 +26,7 @@ public class PanelManagerBase : MonoBehaviour
 
 	public bool IsShowingAnyPanel()
 	{
-		return panelMapping.Count > 0;
+		return panelMapping.Values.Any(p => p != null);
 	}
 
 	public T GetPanel<T>() where T : Panel
@@ -51,7 +52,7 @@ public class PanelManagerBase : MonoBehaviour
 	{
 		Panel p = Instantiate<T>(prefab) as Panel;
 		p.PanelClosedEvent.AddListener(onClosePanel);
-		panelMapping.Add(typeof(T), p);
+		panelMapping[typeof(T)] = p;
 
 		return p as T;
 	}

@@ -119,7 +119,9 @@ public class ScrollSnapRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 		scrollRectComponent = GetComponent<ScrollRect> ();
 		container = scrollRectComponent.content;
 
-		InitPages ();
+		// Pages given through the Pages setter are kept.
+		if (pages.Count == 0)
+			InitPages ();
 
 		StartCoroutine (jumpToStartPage ());
 

@@ -23,11 +23,12 @@ public class SessionOver : MonoBehaviour
 
     /// <summary>
     /// Locks the button for a second, ranks players by towers held and adds one board row each in
-    /// rank order.
+    /// rank order, once.
     /// </summary>
     public void Show()
     {
         Debug.Log(debugName + "Show()");
+        if (playerInGame != null) return;
         GetComponent<Button>().interactable = false;
 
         Amplitude.Instance.logEvent("SESSION_OVER");

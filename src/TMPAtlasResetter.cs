@@ -23,6 +23,11 @@ public class TMPAtlasResetter : MonoBehaviour
         Application.quitting += Application_quitting;
     }
 
+    private void OnDestroy()
+    {
+        Application.quitting -= Application_quitting;
+    }
+
     private void Application_quitting()
     {
         foreach (TMP_FontAsset asset in fontAssetsToReset)

@@ -30,6 +30,11 @@ public class TextSetter : MonoBehaviour
 		Text.text = value.ToString();
 	}
 
+	public void SetText(string value)
+	{
+		Text.text = value;
+	}
+
 	public void SetText(float value)
 	{
 		Text.text = value.ToString();

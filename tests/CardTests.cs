@@ -43,6 +43,7 @@ public class CardTests
         g.Do("wait 3");
         string s = g.Screen;
         Assert.Equal(5, Cards(s));
+        Assert.Equal(5, UnityEngine.Object.FindObjectOfType<ReviewOpenedCardPackPanel>().GetComponentInChildren<ScrollSnapRect>().Pages.Count); // one page a card
         Assert.Equal(5, Count(s, "rarity-rare-count") + Count(s, "rarity-legendary-count"));
         Assert.Contains("PackButton: [button, disabled]", s);
         int clicks = 0;
@@ -61,7 +62,8 @@ public class CardTests
     [Fact]
     public void CollectionListsOwnedCardsByRarityAndShowsACardsDetails()
     {
-        using var g = Player("\"card_fire\":2,\"card_napalm\":1", "click DailyPackButton", "click ClosePacksButton");
+        // A good that no card of this version matches is passed over.
+        using var g = Player("\"card_retired\":1,\"card_fire\":2,\"card_napalm\":1", "click DailyPackButton", "click ClosePacksButton");
         Assert.Equal(2, Count(g.Screen, "rarity-rare-count"));
         Assert.Equal(1, Count(g.Screen, "rarity-legendary-count"));
         g.Do("click CardsButton", "wait 0.5");

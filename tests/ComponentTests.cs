@@ -27,4 +27,17 @@ public class ComponentTests
         g.Do("wait 0.5");
         Assert.Equal(2f, (r.transform.position - r.Center).magnitude, 3);
     }
+
+    [Fact]
+    public void ACardsTextFadesAllTheWayIn()
+    {
+        using var g = new Game();
+        var text = new GameObject("Description").AddComponent<UnityEngine.UI.Text>();
+        text.color = new Color(0, 0, 0, 0);
+        var card = new GameObject("Card").AddComponent<CardWithText>().Set("background", new GameObject("Back").AddComponent<UnityEngine.UI.Image>(),
+            "icon", new GameObject("Icon").AddComponent<UnityEngine.UI.Image>(), "cardDescription", text);
+        card.ToggleText();
+        g.Do("wait 0.5");
+        Assert.Equal(1f, text.color.a);
+    }
 }

@@ -70,6 +70,7 @@ public class MatchTests
         Assert.Equal(4, Me.percentUnits);
         g.Do("click Send100");
         Assert.Equal(1, Me.percentUnits);
+        Assert.Contains("CggIytPu7FMQAhAV", GooglePlayGames.PlayGamesPlatform.Instance.Achievements.Keys); // on to 500 captured towers
     }
 
     [Fact]

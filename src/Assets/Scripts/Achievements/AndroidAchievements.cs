@@ -33,7 +33,7 @@ namespace Assets.Scripts.Achievements
 			lifetimeCapturesAchIDs = new List<string> { 
 				"CggIytPu7FMQAhAT",/*50 Towers*/
 				"CggIytPu7FMQAhAU",/*250 Towers*/
-				"CggIytPu7FMQAhAU", /*500 Towers*/
+				"CggIytPu7FMQAhAV", /*500 Towers*/
 			};
 			lifetimeFullyUpgradeAchIDs = new List<string> { 
 				"CggIytPu7FMQAhAW",/*Upgrade 25 Towers*/

@@ -677,11 +677,11 @@ namespace Telsafen.Kepler.Photon
             {
                 GameplayStorage.trophiesEnabledThisGame = true;
 
+                PhotonNetwork.room.IsVisible = false;
+                PhotonNetwork.room.IsOpen = false;
                 // Disconnect from the Photon Online Server
                 PhotonNetwork.Disconnect();
                 PhotonNetwork.offlineMode = true;
-                PhotonNetwork.room.IsVisible = false;
-                PhotonNetwork.room.IsOpen = false;
             }
 
             if (Telsafen.Kepler.Client.Storage.LevelsNames.IsValidMultiplayerLevel(DEBUG_overrideLevel))
@@ -747,7 +747,7 @@ namespace Telsafen.Kepler.Photon
                 PhotonNetwork.room.IsOpen = false;
                 object levelValue;
                 int count = 0;
-                int minPlayerLevel = 0;
+                int minPlayerLevel = -1;
 
                 foreach (PhotonPlayer player in PhotonNetwork.playerList)
                 {
@@ -770,7 +770,7 @@ namespace Telsafen.Kepler.Photon
                     }
 
                     // store in the lowest level player as the match setting
-                    if (minPlayerLevel == 0)
+                    if (minPlayerLevel == -1)
                     {
                         minPlayerLevel = playerLevel;
                     }
@@ -1150,7 +1150,7 @@ namespace Telsafen.Kepler.Photon
             PhotonNetwork.CreateRoom(null);
 
             connectingBannerText.text = Localization.Get("loading");
-            settingsPanel.SetActive(true);
+            connectingBanner.SetActive(true);
             PhotonNetwork.LoadLevel("TutorialScene");
         }
 

@@ -112,7 +112,10 @@ namespace Assets.TowarIO.Scripts.GameSparksIntegration
 								      string cardID = kvp.Key.Replace('_', '-');
 								      CardAsset card = cardService.GetCard(cardID);
 								      if (card == null)
+								      {
 									      Debug.LogError("Couldn't find a card for key " + cardID);
+									      continue;
+								      }
 								      if (card.Rarity == null)
 									      Debug.LogError("Card " + card.name + " has no rarity");
 								      var newQty = (double)kvp.Value;

@@ -86,7 +86,8 @@ namespace Telsafen.Kepler.Client.Storage
 			{
 				WWW www = new WWW(timeUrl);
 				yield return www;
-				DateTime.TryParse (www.text, out timeUtcNow);
+				DateTime parsed;
+				if (DateTime.TryParse (www.text, out parsed)) timeUtcNow = parsed;
 				loadGameBanner.SetActive(false);//после того как время загружено, показываем меню
 				RefreshCounter ();//обновим окошечко зарядки игрока относительно времени
 			}

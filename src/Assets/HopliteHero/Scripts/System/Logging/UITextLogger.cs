@@ -55,8 +55,7 @@ namespace Assets.HopliteHero.Scripts.System.Logging
 		// note: object is a rserved keyword in C#
 		public void log(object obj)
 		{
-			UnityEngine.Debug.Log(obj);
-			text.text += "\n" + obj.ToString();
+			log(obj.ToString());
 		}
 	}
 }
