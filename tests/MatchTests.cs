@@ -181,8 +181,10 @@ public class MatchTests
         g.Do("click MiniMapClose", "click PlayerListButton");
         string[] names = g.Screen.Split('\n').Where(l => l.Contains("PlayerBoard(Clone)/Name")).ToArray();
         Assert.Equal(Player.GetAll().OrderByDescending(p => p.UnitCount).Select(p => p.playerName), names.Select(l => l.Split('"')[1]));
-        g.Do("click PlayerListClose", "click LeaveButton", "wait 3");
+        g.Do("click PlayerListClose", "click SurrenderButton", "click LeaveButton", "wait 3"); // the question left open
         Assert.Contains("MainButtons/BattleButton", g.Screen);
+        g.Do("click BattleButton", "wait 1", "click StartBattleButton", "wait 3", "click SurrenderButton");
+        Assert.Contains("Message: \"Surrender now?", g.Screen);
     }
 
     [Fact]
