@@ -86,6 +86,7 @@ public class CardPlayTests
         };
         int units = targets[0].UnitCount, level = mine.TowerLevel;
         var others = Tower.GetAll().Where(t => !Me.Owns(t)).ToDictionary(t => t, t => (t.UnitCount, t.TowerLevel));
+        Vector3 camera = Camera.main.transform.position;
         Use(g, card, targets);
         if (card == "card-earthquake")
         {
@@ -128,6 +129,7 @@ public class CardPlayTests
         }
         g.Do("wait 2.1");
         Assert.DoesNotContain(ListItem(card), g.Screen);
+        Assert.Equal(camera, Camera.main.transform.position); // the earthquake's shake ends where it began
     }
 
     [Fact]

@@ -88,7 +88,7 @@ namespace Assets.TowarIO.Scripts.Cards.Gameplay
                     continue;
                 }
 
-                tower.UnitCount -= UnityEngine.Random.Range(this.minDamage, this.maxDamage);
+                tower.UnitCount -= UnityEngine.Random.Range(this.minDamage, this.maxDamage + 1);
                 if (UnityEngine.Random.value < this.fireChance)
                 {
                     TowerFire.ApplyFire(tower, FireType.Fire);
@@ -109,6 +109,7 @@ namespace Assets.TowarIO.Scripts.Cards.Gameplay
         System.Collections.IEnumerator animate()
         {
             var camera = Camera.main;
+            var origin = camera.transform.position;
             float t = 0;
             while (t < this.shakeDuration)
             {
@@ -120,8 +121,10 @@ namespace Assets.TowarIO.Scripts.Cards.Gameplay
                     UnityEngine.Random.Range(-this.shakeAmount, this.shakeAmount),
                     UnityEngine.Random.Range(-this.shakeAmount, this.shakeAmount));
 
-                camera.transform.position = camera.transform.position + move;
+                camera.transform.position = origin + move;
             }
+
+            camera.transform.position = origin;
 
             Destroy(this.gameObject);
         }
