@@ -72,6 +72,11 @@ public class CameraController : Photon.PunBehaviour
             else if (Input.touchCount == 1)
             {
                 var touch = Input.GetTouch (0);
+                if (oldTouchPositions [1].HasValue)
+                {
+                    oldTouchPositions [0] = null;
+                    oldTouchPositions [1] = null;
+                }
                 if (touch.phase == TouchPhase.Moved)
                 {
                     if (!oldTouchPositions [0].HasValue)

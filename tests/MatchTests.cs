@@ -90,6 +90,23 @@ public class MatchTests
     }
 
     [Fact]
+    public void AFingerLeftFromAPinchNeitherDragsNorZoomsByItsOldPlace()
+    {
+        using var g = Match();
+        // Two fingers 200 apart, then finger 0 lifts: finger 1 stays, then a new finger lands 400 from it.
+        void Touch(params float[] xs)
+        {
+            UnityEngine.Input.SetTouches(xs.Select(x => new UnityEngine.Touch { position = new UnityEngine.Vector2(x, 300), phase = UnityEngine.TouchPhase.Moved }).ToArray());
+            g.Do("wait 0.1");
+        }
+        Touch(300, 500);
+        Touch(500);
+        Touch(500, 100);
+        Touch();
+        Assert.Contains("camera at (5.5, 16, 2.5) fov 27", g.Screen);
+    }
+
+    [Fact]
     public void EnemyTowerPopUpAsksAndBreaksAllianceAndTaunts()
     {
         using var g = Match();
