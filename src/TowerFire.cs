@@ -6,6 +6,7 @@ public class TowerFire : MonoBehaviour {
     private float secondsRemaining;
     private int damage;
     private ParticleSystem fireEffect;
+    private Coroutine burning;
 
     public static void ApplyFire(Tower target, FireType type = FireType.Fire) {
         if (target == null) {
@@ -49,7 +50,9 @@ public class TowerFire : MonoBehaviour {
             damage = GameSettings.NapalmDPS;
         }
         secondsRemaining = GameSettings.FireDuration;
-        StartCoroutine(burn());
+        if (burning == null) {
+            burning = StartCoroutine(burn());
+        }
     }
 
     private System.Collections.IEnumerator burn() {

@@ -107,6 +107,21 @@ public class MatchTests
     }
 
     [Fact]
+    public void ATowerSetOnFireTwiceBurnsOnce()
+    {
+        using var g = Match();
+        Tower t = T("Tower_12_9");
+        g.Do("wait 8");
+        TowerFire.ApplyFire(t);
+        g.Do("wait 0.1"); // it makes no more units while it burns
+        int units = t.UnitCount;
+        g.Do("wait 1.4");
+        TowerFire.ApplyFire(t);
+        g.Do("wait 1.8");
+        Assert.Equal(units - 3 * GameSettings.FireDPS, t.UnitCount);
+    }
+
+    [Fact]
     public void EnemyTowerPopUpAsksAndBreaksAllianceAndTaunts()
     {
         using var g = Match();
