@@ -44,26 +44,26 @@ public class OrbitAround : MonoBehaviour
     {
         if (randomizeAngle)
         {
-            // Axis length is up to radius, and it also sets the start distance below.
+            // Axis length is up to radius; only its direction sets the start position below.
             axis = Random.insideUnitSphere * radius;
         }
 
-        // Start position is world-space, not offset from target: axis (0,20,0) gives (20,0,0).
+        // Start position is radius away from the target, at right angles to the axis: axis (0,20,0) gives target + (20,0,0).
         Vector3 pos = Vector3.Cross(axis, Vector3.forward);
         // Fallback for an axis parallel to forward.
         if (pos.magnitude == 0)
             pos = Vector3.Cross(axis, Vector3.up);
 
-        this.transform.position = pos;
+        this.transform.position = target.position + pos.normalized * radius;
         
-        // If we've enabled speed scaling to radius, then we want to take the speed and subtract the speed by a factory of the radius
+        // If we've enabled speed scaling to radius, then we want to take the speed and divide the speed by the radius
         // So the larger the radius, the slower the velocity.
         if (scaleSpeedToRadius)
         {
             float dist = Vector3.Distance(target.position, this.transform.position);
-            // Lowers speed by 10 degrees per second per unit of distance; from the default 60, a
-            // distance above 6 makes speed negative and reverses the orbit.
-            speed -= dist * 10;
+            // Divides speed by the distance, so the object moves along its orbit at the same pace
+            // whatever the radius: the default 60 at radius 20 gives 3 degrees per second.
+            speed /= dist;
         }
     }
 

@@ -27,4 +27,21 @@ public class ComponentTests
         g.Do("wait 0.5");
         Assert.Equal(2f, (r.transform.position - r.Center).magnitude, 3);
     }
+
+    [Fact]
+    public void OrbitAroundCirclesItsTargetAtItsRadiusMoreSlowlyForALargerOne()
+    {
+        using var g = new Game();
+        var target = new GameObject("Planet").transform;
+        target.position = new Vector3(5, 0, 3);
+        var o = new GameObject("Moon").AddComponent<OrbitAround>();
+        o.target = target;
+        g.Do("wait 0.1");
+        Vector3 a = o.transform.position - target.position;
+        g.Do("wait 1");
+        Vector3 b = o.transform.position - target.position;
+        Assert.Equal(20f, a.magnitude, 3);
+        Assert.True(Vector3.Dot(Vector3.Cross(a, b), o.axis) > 0); // forward, as its speed says
+        Assert.InRange(Vector3.Angle(a, b), 0.1f, 60f); // slower than 60 degrees a second
+    }
 }
