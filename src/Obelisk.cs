@@ -78,6 +78,11 @@ public class Obelisk : Photon.PunBehaviour
             return;
         }
 
+        if (tower == null)
+        {
+            init();
+        }
+
         Unit unit = other.GetComponent<Unit>();
         if (unit != null && !owner.Owns(unit) && !owner.FriendOwns(unit))
         {
