@@ -120,7 +120,7 @@ public class CardActivationPanel : Panel
 			t += Time.deltaTime;
 
 			renderer.transform.position = Vector3.Lerp(startPositition, targetPosition, t / consumptionAnimationDuration);
-			cg.alpha = 1 - t;
+			cg.alpha = 1 - t / consumptionAnimationDuration;
 		}
 
 		listControl.RemoveItem(renderer.Card);

@@ -93,11 +93,11 @@ namespace Assets.TowarIO.Scripts.Gameplay
 					if (!disableDefaultBehaviour)
 					{
 						player.MoveUnitsToTower(tower, 1.0f);
-						// Resetting here makes a third tap start a new pair instead of counting as
-						// another double tap.
-						doubleClickTower = null;
-						doubleClickTime = 0.0f;
 					}
+					// Resetting here makes a third tap start a new pair instead of counting as
+					// another double tap.
+					doubleClickTower = null;
+					doubleClickTime = 0.0f;
 				}
 				else
 				{

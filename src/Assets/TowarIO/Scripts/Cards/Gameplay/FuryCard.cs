@@ -37,7 +37,8 @@ namespace Assets.TowarIO.Scripts.Cards.Gameplay
 
         protected override void activate()
         {
-            // handled via visual effect
+            // handled via visual effect, so this instance has nothing left to do
+            Destroy(this.gameObject);
         }
 
         protected override void activateVisualEffect()

@@ -150,7 +150,13 @@ namespace Assets.TowarIO.Scripts.Cards.Gameplay
                 targetTowers = new int[0];
             }
 
-            var effectObject = GameObject.Instantiate(this.cardService.GetCard(cardNameKey).Prefab);
+            var cardAsset = this.cardService.GetCard(cardNameKey);
+            if (cardAsset == null)
+            {
+                return null;
+            }
+
+            var effectObject = GameObject.Instantiate(cardAsset.Prefab);
             var cardBehaviour = effectObject.GetComponent<CardBehaviourBase>();
 
             if (cardBehaviour == null)
