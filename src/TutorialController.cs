@@ -143,7 +143,7 @@ public class TutorialController : MonoBehaviour
 		if (GameObject.Find("Camera") && cameraController.isTutorial &&
 		    Camera.main.transform.localPosition != this.tutorialCameraPosition[this.cameraStep])
 		{
-			Camera.main.transform.localPosition = Vector3.Lerp(Camera.main.transform.localPosition, this.tutorialCameraPosition[this.cameraStep], Time.unscaledTime / 60);
+			Camera.main.transform.localPosition = Vector3.Lerp(Camera.main.transform.localPosition, this.tutorialCameraPosition[this.cameraStep], Time.deltaTime);
 		}
 
 		if (this.delay > 0)
@@ -242,7 +242,10 @@ public class TutorialController : MonoBehaviour
 					this.tutorialStep++;
                     Amplitude.Instance.logEvent("TUTORIAL_STEP_"+this.tutorialStep.ToString());
 					this.cameraStep++;
-					Destroy(this.longHoldAnimation.gameObject);
+					if (this.longHoldAnimation != null)
+					{
+						Destroy(this.longHoldAnimation.gameObject);
+					}
 				}
 
 				break;
