@@ -119,7 +119,7 @@ public class DamageTrigger : Trigger, IDamage
 
         if (mode == DamageMode.SingleTarget)
             Destroy (gameObject);
-        else if (mode != DamageMode.ContinuousMultiTarget)
+        if (mode != DamageMode.ContinuousMultiTarget)
             hit.Add (target);
 
 

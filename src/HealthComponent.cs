@@ -48,10 +48,11 @@ public class HealthComponent : MonoBehaviour, IHealth
         get { return hp; }
         set
         {
+            bool wasAlive = IsAlive;
             hp = value;
             clampHP ();
             healthChangeEvent.Invoke (this, hp);
-            if (value <= 0)
+            if (value <= 0 && wasAlive)
                 deathEvent.Invoke (this);
         }
     }

@@ -33,7 +33,7 @@ public class NetworkInterpolatedEntity : MonoBehaviour
 				if (body.angularVelocity.magnitude > 0)
 				{
 					var euler = transform.rotation.eulerAngles;
-					euler += body.angularVelocity * Time.fixedDeltaTime;
+					euler += body.angularVelocity * Mathf.Rad2Deg * Time.fixedDeltaTime;
 					transform.rotation = Quaternion.Euler (euler);
 				}
 

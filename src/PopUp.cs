@@ -169,11 +169,11 @@ public class PopUp : MonoBehaviour
         Player target = Player.GetPlayer(targetUserId);
         if (PhotonNetwork.offlineMode || Telsafen.Kepler.Client.Storage.GameplayStorage.isBotMatch)
         {
-            source.photonView.RPC("RemoveToAlliance", PhotonTargets.All, targetUserId, sourceUserId);
+            if (source != null) source.photonView.RPC("RemoveToAlliance", PhotonTargets.All, targetUserId, sourceUserId);
         }
         else
         {
-            target.photonView.RPC("RemoveToAlliance", PhotonTargets.All, targetUserId, sourceUserId);
+            if (target != null) target.photonView.RPC("RemoveToAlliance", PhotonTargets.All, targetUserId, sourceUserId);
         }
 
        PopUpTower.PopUpHide();

@@ -200,13 +200,13 @@ public class Unit: PunBehaviour, IUnitCount, IOwnedObject
 		for (int i = 0; i < 5; i++) {
 			if (fadeIn) {
 				unitModel.transform.localScale = new Vector3 (unitModel.transform.localScale.x - 0.085f, unitModel.transform.localScale.y - 0.085f, unitModel.transform.localScale.z - 0.085f);
-				unitShadow.transform.localScale = new Vector3(unitModel.transform.localScale.x - 0.085f, unitModel.transform.localScale.y - 0.085f, unitModel.transform.localScale.z - 0.085f);
+				unitShadow.transform.localScale = new Vector3(unitShadow.transform.localScale.x - 0.085f, unitShadow.transform.localScale.y - 0.085f, unitShadow.transform.localScale.z - 0.085f);
 				if (unitCounterText.gameObject.GetComponent<CanvasGroup>().alpha >= 0f) { 
 					unitCounterText.gameObject.GetComponent<CanvasGroup>().alpha -= 0.33f;
 				}
 			} else if (unitModel.transform.localScale.x < 1f) {
 				unitModel.transform.localScale = new Vector3 (unitModel.transform.localScale.x + 0.085f, unitModel.transform.localScale.y + 0.085f, unitModel.transform.localScale.z + 0.085f);
-				unitShadow.transform.localScale = new Vector3(unitModel.transform.localScale.x + 0.085f, unitModel.transform.localScale.y + 0.085f, unitModel.transform.localScale.z + 0.085f);
+				unitShadow.transform.localScale = new Vector3(unitShadow.transform.localScale.x + 0.085f, unitShadow.transform.localScale.y + 0.085f, unitShadow.transform.localScale.z + 0.085f);
 				if (unitCounterText.gameObject.GetComponent<CanvasGroup>().alpha <= 1f) {
 					unitCounterText.gameObject.GetComponent<CanvasGroup>().alpha += 0.25f;
 				}

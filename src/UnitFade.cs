@@ -17,7 +17,7 @@ public class UnitFade : MonoBehaviour
 	{
 		if (other.tag == "Tower") {
 			if (isSpawn) {
-				StopCoroutine (FadeObject (true));
+				StopAllCoroutines ();
 				StartCoroutine (FadeObject (false));
 			} else {
 				for (int i = 0; i < allMesh.Length; i++) {
@@ -33,7 +33,7 @@ public class UnitFade : MonoBehaviour
 	private void OnTriggerExit (Collider other)
 	{
 		if (other.tag == "Tower") {
-			StopCoroutine (FadeObject (false));
+			StopAllCoroutines ();
 			StartCoroutine (FadeObject (true));
 		}
 	}
@@ -46,12 +46,12 @@ public class UnitFade : MonoBehaviour
 				Color alpha = allMesh [j].material.color;
 				if (fadeIn == true) {
 					alpha.a += 0.2f;
-					if (isMainUnit) {
+					if (isMainUnit && j == 0) {
 						unitCounter.alpha += 0.2f;
 					}
 				} else {
 					alpha.a -= 0.2f;
-					if (isMainUnit) {
+					if (isMainUnit && j == 0) {
 						unitCounter.alpha -= 0.2f;
 					}
 				}
