@@ -53,12 +53,12 @@ namespace Assets.AlteRia.Scripts.Utils
 			}
 			// Indices are consecutive, so the offset is the list position: oldest 40, index 45
 			// gives snapshots[5].
-			int index_Translated = index - OldestSequenceIndex;
-			if (index_Translated < 0 || index_Translated >= snapshots.Count)
+			int listIndex = index - OldestSequenceIndex;
+			if (listIndex < 0 || listIndex >= snapshots.Count)
 			{
 				return null;
 			}
-			return snapshots[index_Translated];
+			return snapshots[listIndex];
 		}
 
 		private void Awake()
@@ -70,10 +70,10 @@ namespace Assets.AlteRia.Scripts.Utils
 			}
 			snapshots = new List<PositionSnapshot>(maxLength);
 
-			PooledObject po = GetComponent<PooledObject>();
-			if (po != null)
+			PooledObject pooledObject = GetComponent<PooledObject>();
+			if (pooledObject != null)
 			{
-				po.ReturnToPoolEvent.AddListener(onReturnToPool);
+				pooledObject.ReturnToPoolEvent.AddListener(onReturnToPool);
 			}
 		}
 
@@ -81,9 +81,9 @@ namespace Assets.AlteRia.Scripts.Utils
 		/// Removing the listener first stops later pool returns from calling into this destroyed
 		/// component.
 		/// </summary>
-		private void onReturnToPool(PooledObject po)
+		private void onReturnToPool(PooledObject pooledObject)
 		{
-			po.ReturnToPoolEvent.RemoveListener(onReturnToPool);
+			pooledObject.ReturnToPoolEvent.RemoveListener(onReturnToPool);
 			Destroy(this);
 		}
 
