@@ -51,15 +51,15 @@ namespace Assets.TowarIO.Scripts.Cards
 			cardsByRarity = new Dictionary<CardRarityAsset, List<CardAsset>>(this.rarities.Length);
 			foreach (CardRarityAsset rarity in rarities)
 			{
-				var array = Resources.LoadAll<CardAsset>(rarity.ResourcesPath);
-				addCards(array);
-				cardsByRarity[rarity] = new List<CardAsset>(array);
+				var rarityCards = Resources.LoadAll<CardAsset>(rarity.ResourcesPath);
+				addCards(rarityCards);
+				cardsByRarity[rarity] = new List<CardAsset>(rarityCards);
 			}
 		}
 
-		private void addCards(CardAsset[] array)
+		private void addCards(CardAsset[] newCards)
 		{
-			foreach (CardAsset card in array)
+			foreach (CardAsset card in newCards)
 			{
 				// Add throws on a duplicate name key, which stops init partway through.
 				cards.Add(card.NameKey, card);
