@@ -13,7 +13,7 @@ namespace Assets.TowarIO.Scripts.GameSparksIntegration
 		{
 			// Remove then Add replaces any earlier device ID. Add alone throws when the key
 			// already exists.
-			var dict = ((IDictionary<string, object>)JSONData) as Dictionary<string, object>;
+			var dict = JSONData as Dictionary<string, object>;
 			dict.Remove("deviceId");
 			dict.Add("deviceId", id);
 			return this;
