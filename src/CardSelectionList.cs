@@ -50,8 +50,8 @@ public class CardSelectionList : ListControlBase
 	{
 		base.onSelectedItem(item);
         
-		CardSelectionListItemRenderer rarityBundleItemRenderer = item as CardSelectionListItemRenderer;
-		selectedCardEvent.Invoke(rarityBundleItemRenderer);
+		CardSelectionListItemRenderer cardRenderer = item as CardSelectionListItemRenderer;
+		selectedCardEvent.Invoke(cardRenderer);
 	}
     
 	protected override void onDeselectedItem(ListItemRendererBase item)
@@ -59,10 +59,10 @@ public class CardSelectionList : ListControlBase
 		// The event fires only when the item is a CardSelectionListItemRenderer.
 		base.onDeselectedItem(item);
 
-		CardSelectionListItemRenderer rarityBundleItemRenderer = item as CardSelectionListItemRenderer;
-		if (rarityBundleItemRenderer != null)
+		CardSelectionListItemRenderer cardRenderer = item as CardSelectionListItemRenderer;
+		if (cardRenderer != null)
 		{
-			deselectedCardEvent.Invoke(rarityBundleItemRenderer);
+			deselectedCardEvent.Invoke(cardRenderer);
 		}
 	}
 
