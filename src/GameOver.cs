@@ -58,7 +58,7 @@ public class GameOver : MonoBehaviour
 
 		Player localPlayer = null;
 		// Counts players that still hold at least one tower.
-		int droppedPlayers = 0;
+		int playersWithTowers = 0;
 		List<Player> sortedPlayers = new List<Player>();
 		foreach (Player player in Player.GetAll())
 		{
@@ -68,7 +68,7 @@ public class GameOver : MonoBehaviour
 			sortedPlayers.Add(player);
 
 			if (player.TowerCount > 0)
-				droppedPlayers += 1;
+				playersWithTowers += 1;
 		}
 
 		// Assumes Player.GetAll() includes the local player. A surrendered match is not reported
@@ -110,11 +110,11 @@ public class GameOver : MonoBehaviour
 
 			winScreen.ownerPanel.SetActive(true);
 
-			if (SceneManager.GetActiveScene().name == "TutorialScene")
+			if (SceneManager.GetActiveScene().name == LevelsNames.TutorialSceneName)
 			{
 				GameplayStorage.TimesBeatenTutorial++;
 				if (GameplayStorage.TimesBeatenTutorial >= 2) {
-					if (achievementService != null && achievementService != null) {
+					if (achievementService != null) {
 						achievementService.UnlockReplayTutorialAchievement ();
 					}
 				}
@@ -159,7 +159,7 @@ public class GameOver : MonoBehaviour
 				newTrophies = 0;
 				// One player left holding towers gives 3/4/5 trophies for level 1, 2–5 and 6+. Two
 				// players left gives 2/3/4.
-				if (droppedPlayers == 1)
+				if (playersWithTowers == 1)
 				{
 					if (GameplayStorage.PlayerLevel == 1) {
 						newTrophies = 3;
@@ -179,25 +179,25 @@ public class GameOver : MonoBehaviour
 						string activeSceneName = SceneManager.GetActiveScene().name;
 						switch (activeSceneName)
 						{
-						case "BattleOne":
+						case LevelsNames.BattleSceneName:
 							achievementService.UnlockWinOnMapAchievement(1);
 							break;
-						case "BattleTwo":
+						case LevelsNames.BattleSceneTwoName:
 							achievementService.UnlockWinOnMapAchievement(2);
 							break;
-						case "BattleThree":
+						case LevelsNames.BattleSceneThreeName:
 							achievementService.UnlockWinOnMapAchievement(3);
 							break;
-						case "BattleFour":
+						case LevelsNames.BattleSceneFourName:
 							achievementService.UnlockWinOnMapAchievement(4);
 							break;
-						case "BattleFive":
+						case LevelsNames.BattleSceneFiveName:
 							achievementService.UnlockWinOnMapAchievement(5);
 							break;
 						}
 					}
 				}
-				else if (droppedPlayers == 2)
+				else if (playersWithTowers == 2)
 				{
 					if (GameplayStorage.PlayerLevel == 1) {
 						newTrophies = 2;
@@ -238,7 +238,7 @@ public class GameOver : MonoBehaviour
 
 			loseScreen.ownerPanel.SetActive(true);
 
-			if (SceneManager.GetActiveScene().name == "TutorialScene")
+			if (SceneManager.GetActiveScene().name == LevelsNames.TutorialSceneName)
 			{
 				loseScreen.tutorialPanel.SetActive(true);
 			}
