@@ -45,13 +45,12 @@ public class CardSelectionPanel : CardManagementPanelBase
     {
         base.Start();
 
-        var cardInventory = ServiceLocator.Get<ICardInventory>();
         this.selectedRenderers =
             new List<CardSelectionListItemRenderer>(GameSettings.CardsPerBattle);
 
-        foreach (var r in this.slotRenderers)
+        foreach (var slotRenderer in this.slotRenderers)
         {
-            r.SelectedEvent.AddListener(this.onClickSlot);
+            slotRenderer.SelectedEvent.AddListener(this.onClickSlot);
         }
     }
 
@@ -96,8 +95,7 @@ public class CardSelectionPanel : CardManagementPanelBase
             cardService.SelectCard(renderer.Card);
         }
 
-        var launcher = FindObjectOfType<Launcher>();
-        launcher.Connect();
+        FindObjectOfType<Launcher>().Connect();
         this.Close();
     }
 
