@@ -29,8 +29,7 @@ public class CardWithText : MonoBehaviour
         this.background.sprite = card.Rarity.Image;
         this.icon.gameObject.SetActive(true);
         this.icon.sprite = card.Image;
-        string description = Localization.Get(card.DescriptionKey);
-        this.cardDescription.text = description;
+        this.cardDescription.text = Localization.Get(card.DescriptionKey);
     }
 
     public void ShowText()
