@@ -42,10 +42,10 @@ public abstract class CardManagementPanelBase : Panel
 		listMap = new Dictionary<CardRarityAsset, CardSelectionList>(lists.Length);
 		collectionMap = new Dictionary<CardRarityAsset, ICollection<CardQuantity>>(lists.Length);
 
-		foreach (CardSelectionListRarity list in lists)
+		foreach (CardSelectionListRarity rarityList in lists)
 		{
 			// If a rarity is listed twice, the last list assigned wins.
-			listMap[list.rarity] = list.list;
+			listMap[rarityList.rarity] = rarityList.list;
 		}
 
 		// FIXUP: increase padding to work with fullscreen design
@@ -99,18 +99,18 @@ public abstract class CardManagementPanelBase : Panel
 
 		// Groups are emptied in place, not removed, so a rarity whose cards are all gone ends up
 		// with an empty group.
-		foreach (ICollection<CardQuantity> c in collectionMap.Values)
+		foreach (ICollection<CardQuantity> group in collectionMap.Values)
 		{
-			c.Clear();
+			group.Clear();
 		}
 
-		foreach (CardQuantity q in inventory.GetOwnedCards())
+		foreach (CardQuantity cardQuantity in inventory.GetOwnedCards())
 		{
-			if(!collectionMap.ContainsKey(q.Card.Rarity))
+			if(!collectionMap.ContainsKey(cardQuantity.Card.Rarity))
 			{
-				collectionMap[q.Card.Rarity] = new List<CardQuantity>();
+				collectionMap[cardQuantity.Card.Rarity] = new List<CardQuantity>();
 			}
-			collectionMap[q.Card.Rarity].Add(q);
+			collectionMap[cardQuantity.Card.Rarity].Add(cardQuantity);
 		}
 
 		foreach (KeyValuePair<CardRarityAsset, CardSelectionList> kvp in listMap)
