@@ -118,8 +118,7 @@ namespace Assets.TowarIO.Scripts.GameSparksIntegration
 								      }
 								      if (card.Rarity == null)
 									      Debug.LogError("Card " + card.name + " has no rarity");
-								      var newQty = (double)kvp.Value;
-								      inventory[card] = (int)newQty;
+								      inventory[card] = (int)(double)kvp.Value;
 								      int rarityCount;
 								      rarityCounts.TryGetValue(card.Rarity, out rarityCount);
 								      rarityCounts[card.Rarity] = rarityCount + (int) (double) kvp.Value;
@@ -295,8 +294,7 @@ namespace Assets.TowarIO.Scripts.GameSparksIntegration
 
 		private void showNetworkError()
 		{
-			string title = Localization.Get("check-internet");
-			showError(title);
+			showError(Localization.Get("check-internet"));
 		}
 
 		private void showError(string message)
