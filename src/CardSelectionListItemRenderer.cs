@@ -79,7 +79,7 @@ public class CardSelectionListItemRenderer : ListItemRendererBase
 
 					if (quantityTextContainer != null)
 					{
-						quantityTextContainer.gameObject.SetActive(true);
+						quantityTextContainer.SetActive(true);
 					}
 				}
 			}
@@ -165,7 +165,7 @@ public class CardSelectionListItemRenderer : ListItemRendererBase
 
 		if (quantityTextContainer != null)
 		{
-			quantityTextContainer.gameObject.SetActive(false);
+			quantityTextContainer.SetActive(false);
 		}
 	}
 }
