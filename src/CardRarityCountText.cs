@@ -26,8 +26,7 @@ public class CardRarityCountText : MonoBehaviour
 
 	private void refresh()
 	{
-		int count = inventory.GetNumberOwned(rarity);
-		text.text = count.ToString();
+		text.text = inventory.GetNumberOwned(rarity).ToString();
 	}
 
 	private void OnDestroy()
