@@ -276,7 +276,7 @@ public abstract class ListControlBase : MonoBehaviour
 			}
 			else
 			{
-				renderer = Instantiate(itemRendererPrefab, transform, false) as ListItemRendererBase;
+				renderer = Instantiate(itemRendererPrefab, transform, false);
 				
 				renderers.Add(renderer);
 				

@@ -51,7 +51,7 @@ public class ObjectPool : InitializeableComponentBase
 	/// <returns>The new pooled object.</returns>
 	protected virtual PooledObject spawnNew()
 	{
-		GameObject go = (GameObject)Instantiate(prefab);
+		GameObject go = Instantiate(prefab);
 
 		PooledObject po = go.GetComponent<PooledObject>();
 

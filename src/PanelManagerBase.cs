@@ -50,7 +50,7 @@ public class PanelManagerBase : MonoBehaviour
 
 	protected virtual T createPanel<T>(T prefab) where T : Panel
 	{
-		Panel p = Instantiate<T>(prefab) as Panel;
+		Panel p = Instantiate<T>(prefab);
 		p.PanelClosedEvent.AddListener(onClosePanel);
 		panelMapping[typeof(T)] = p;
 
