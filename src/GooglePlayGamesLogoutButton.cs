@@ -8,7 +8,7 @@ using UnityEngine.UI;
 [DisallowMultipleComponent]
 public class GooglePlayGamesLogoutButton : MonoBehaviour
 {
-    private MobileSocialService gpsController;
+    private MobileSocialService socialService;
 
     private Button button;
 
@@ -20,12 +20,12 @@ public class GooglePlayGamesLogoutButton : MonoBehaviour
         this.label = base.GetComponentInChildren<Text>();
         // Without a MobileSocialService in the scene, refresh always treats the player as signed
         // out and hides the button.
-        this.gpsController = UnityEngine.Object.FindObjectOfType<MobileSocialService>();
-        if (this.gpsController != null)
+        this.socialService = UnityEngine.Object.FindObjectOfType<MobileSocialService>();
+        if (this.socialService != null)
         {
             // Sign-in completing while the button is already enabled re-runs refresh, so the
             // button appears without re-enabling.
-            this.gpsController.LoggedInEvent.AddListener(new UnityEngine.Events.UnityAction(this.refresh));
+            this.socialService.LoggedInEvent.AddListener(new UnityEngine.Events.UnityAction(this.refresh));
         }
     }
 
@@ -36,7 +36,7 @@ public class GooglePlayGamesLogoutButton : MonoBehaviour
 
     private void refresh()
     {
-        if (this.gpsController != null && this.gpsController.IsAuthenticated)
+        if (this.socialService != null && this.socialService.IsAuthenticated)
         {
             this.setEnabled(true);
             this.button.onClick.RemoveListener(new UnityEngine.Events.UnityAction(this.onClick));
@@ -63,6 +63,6 @@ public class GooglePlayGamesLogoutButton : MonoBehaviour
 
     private void onClick()
     {
-        this.gpsController.ExitGoogleAccount();
+        this.socialService.ExitGoogleAccount();
     }
 }
