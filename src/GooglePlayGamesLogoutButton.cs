@@ -25,7 +25,7 @@ public class GooglePlayGamesLogoutButton : MonoBehaviour
         {
             // Sign-in completing while the button is already enabled re-runs refresh, so the
             // button appears without re-enabling.
-            this.socialService.LoggedInEvent.AddListener(new UnityEngine.Events.UnityAction(this.refresh));
+            this.socialService.LoggedInEvent.AddListener(this.refresh);
         }
     }
 
@@ -39,14 +39,14 @@ public class GooglePlayGamesLogoutButton : MonoBehaviour
         if (this.socialService != null && this.socialService.IsAuthenticated)
         {
             this.setEnabled(true);
-            this.button.onClick.RemoveListener(new UnityEngine.Events.UnityAction(this.onClick));
-            this.button.onClick.AddListener(new UnityEngine.Events.UnityAction(this.onClick));
+            this.button.onClick.RemoveListener(this.onClick);
+            this.button.onClick.AddListener(this.onClick);
         }
         else
         {
             // RemoveListener matches on target and method, so this new delegate removes the one
             // added earlier.
-            this.button.onClick.RemoveListener(new UnityEngine.Events.UnityAction(this.onClick));
+            this.button.onClick.RemoveListener(this.onClick);
             this.setEnabled(false);
             this.button.GetComponent<Image>().enabled = false;
         }

@@ -22,7 +22,7 @@ public class GraphicsQualityToggle : MonoBehaviour
         // Setting isOn before the listener is attached keeps the stored choice from being
         // re-applied at start.
         component.isOn = GameplayStorage.UseHighQualityGraphics;
-        component.onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(this.onToggleValueChanged));
+        component.onValueChanged.AddListener(this.onToggleValueChanged);
     }
 
     private void onToggleValueChanged(bool isOn)

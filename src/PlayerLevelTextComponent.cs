@@ -18,7 +18,7 @@ public class PlayerLevelTextComponent : MonoBehaviour
     private void OnEnable()
     {
         // Listens only while enabled; a change made while disabled shows after the next event.
-        GameplayStorage.LevelChangedEvent.AddListener(new UnityEngine.Events.UnityAction<int>(this.onLevelChanged));
+        GameplayStorage.LevelChangedEvent.AddListener(this.onLevelChanged);
     }
 
     private void onLevelChanged(int value)
@@ -28,6 +28,6 @@ public class PlayerLevelTextComponent : MonoBehaviour
 
     private void OnDisable()
     {
-        GameplayStorage.LevelChangedEvent.RemoveListener(new UnityEngine.Events.UnityAction<int>(this.onLevelChanged));
+        GameplayStorage.LevelChangedEvent.RemoveListener(this.onLevelChanged);
     }
 }

@@ -18,7 +18,7 @@ public class PlayerTrophiesTextComponent : MonoBehaviour
     private void OnEnable()
     {
         // Listens only while enabled; a change made while disabled shows after the next event.
-        GameplayStorage.TrophiesChangedEvent.AddListener(new UnityEngine.Events.UnityAction<int>(this.onTrophiesChanged));
+        GameplayStorage.TrophiesChangedEvent.AddListener(this.onTrophiesChanged);
     }
 
     private void onTrophiesChanged(int value)
@@ -28,6 +28,6 @@ public class PlayerTrophiesTextComponent : MonoBehaviour
 
     private void OnDisable()
     {
-        GameplayStorage.TrophiesChangedEvent.RemoveListener(new UnityEngine.Events.UnityAction<int>(this.onTrophiesChanged));
+        GameplayStorage.TrophiesChangedEvent.RemoveListener(this.onTrophiesChanged);
     }
 }
