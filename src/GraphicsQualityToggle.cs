@@ -18,11 +18,11 @@ public class GraphicsQualityToggle : MonoBehaviour
 
     private void Start()
     {
-        Toggle component = base.GetComponent<Toggle>();
+        Toggle toggle = base.GetComponent<Toggle>();
         // Setting isOn before the listener is attached keeps the stored choice from being
         // re-applied at start.
-        component.isOn = GameplayStorage.UseHighQualityGraphics;
-        component.onValueChanged.AddListener(this.onToggleValueChanged);
+        toggle.isOn = GameplayStorage.UseHighQualityGraphics;
+        toggle.onValueChanged.AddListener(this.onToggleValueChanged);
     }
 
     private void onToggleValueChanged(bool isOn)

@@ -264,7 +264,7 @@ public abstract class ListControlBase : MonoBehaviour
 				break;
 			}
 			
-			object obj = filteredData[i];
+			object itemData = filteredData[i];
 			
 			ListItemRendererBase renderer = null;
 			
@@ -284,7 +284,7 @@ public abstract class ListControlBase : MonoBehaviour
 				renderer.DeselectedEvent.AddListener(onDeselectedItem);
 			}
 			
-			renderer.Data = obj;
+			renderer.Data = itemData;
 		}
 		
 		// deactivate unused renderers

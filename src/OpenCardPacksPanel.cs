@@ -300,9 +300,9 @@ public class OpenCardPacksPanel : Panel
 
         this.hideRareEffectEvent.Invoke();
 
-        var o = Instantiate(this.cardsExplodeFromPackAnimationPrefab);
+        var cardsExplodeAnimation = Instantiate(this.cardsExplodeFromPackAnimationPrefab);
 
-        yield return new WaitForSeconds(o.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).length);
+        yield return new WaitForSeconds(cardsExplodeAnimation.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).length);
 
         yield return new WaitForSeconds(0.25f);
 

@@ -64,8 +64,7 @@ public class ReviewOpenedCardPackPanel : Panel
 
         foreach(var renderer in itemRenderers) 
         {
-            var rt = renderer.GetComponent<RectTransform>();
-            rects.Add(rt);
+            rects.Add(renderer.GetComponent<RectTransform>());
         }
 
         // set pages to rect transforms
