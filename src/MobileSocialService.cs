@@ -85,8 +85,6 @@ public class MobileSocialService : MonoBehaviour, IAchievementService, IService,
 
                      GameplayStorage.AutoLoginSocial = false;
                  }
-
-                 ;
              });
     }
 
@@ -461,14 +459,10 @@ public class MobileSocialService : MonoBehaviour, IAchievementService, IService,
 
     public void ExitGoogleAccount()
     {
+        if (Social.localUser.authenticated)
         {
-            if (Social.localUser.authenticated)
-            {
-                {
-                    (Social.Active as PlayGamesPlatform).SignOut();
-                    GameplayStorage.AutoLoginSocial = false;
-                }
-            }
+            (Social.Active as PlayGamesPlatform).SignOut();
+            GameplayStorage.AutoLoginSocial = false;
         }
     }
 
