@@ -1,7 +1,7 @@
 /// <summary>
-/// Posts an integer score to the board named by leadId.
+/// Posts an integer score to the board named by leaderboardID.
 /// </summary>
 public interface ILeaderboardsController : IService {
-	void PostToLeaderBoard(int score, string leadId);
+	void PostToLeaderBoard(int score, string leaderboardID);
 	void ShowLeaderboard();
 }

@@ -13,7 +13,7 @@ public class KeychainIndicator : MonoBehaviour
     {
         try
         {
-            if (string.IsNullOrEmpty(Keychain.GetValue("device_id"))) setVisible(false);
+            if (string.IsNullOrEmpty(Keychain.GetValue(GameSparksService.DEVICE_ID))) setVisible(false);
             else setVisible(true);
         }
         catch
