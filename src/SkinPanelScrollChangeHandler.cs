@@ -19,10 +19,10 @@ public class SkinPanelScrollChangeHandler : MonoBehaviour
     {
         this.skinControllers = UnityEngine.Object.FindObjectsOfType<SkinController>();
         this.ssr = base.GetComponent<ScrollSnapRect>();
-        this.ssr.PageChangeEvent.AddListener(new UnityEngine.Events.UnityAction(this.refresh));
+        this.ssr.PageChangeEvent.AddListener(this.refresh);
         // Unlock changes also refresh, so a purchase swaps the buy button for battle without
         // scrolling.
-        ContentStorage.UnlockChangedEvent.AddListener(new UnityEngine.Events.UnityAction(this.refresh));
+        ContentStorage.UnlockChangedEvent.AddListener(this.refresh);
         this.refresh();
     }
 
@@ -32,10 +32,8 @@ public class SkinPanelScrollChangeHandler : MonoBehaviour
         // Page 0 has no skin to buy: every purchase button hidden and battle shown.
         if (currentPageIndex == 0)
         {
-            SkinController[] array = this.skinControllers;
-            for (int i = 0; i < array.Length; i++)
+            foreach (SkinController skinController in this.skinControllers)
             {
-                SkinController skinController = array[i];
                 this.setIAPButtonVisible(skinController, false);
             }
 
@@ -46,10 +44,8 @@ public class SkinPanelScrollChangeHandler : MonoBehaviour
             // The page index maps straight onto the Skin enum, so page order must follow the enum
             // values.
             Skin skin = (Skin)currentPageIndex;
-            SkinController[] array2 = this.skinControllers;
-            for (int i = 0; i < array2.Length; i++)
+            foreach (SkinController skinController in this.skinControllers)
             {
-                SkinController skinController = array2[i];
                 if (!skinController.IsUnlocked && skinController.Skin == skin)
                 {
                     this.setIAPButtonVisible(skinController, true);
@@ -69,12 +65,12 @@ public class SkinPanelScrollChangeHandler : MonoBehaviour
 
     private void setIAPButtonVisible(SkinController controller, bool visible)
     {
-        CanvasGroup component = controller.IapButton.GetComponent<CanvasGroup>();
+        CanvasGroup canvasGroup = controller.IapButton.GetComponent<CanvasGroup>();
         // Hidden through the CanvasGroup rather than deactivated; alpha 0 with input and raycasts
         // off.
-        component.alpha = (float)((!visible) ? 0 : 1);
-        component.interactable = visible;
-        component.blocksRaycasts = visible;
+        canvasGroup.alpha = visible ? 1 : 0;
+        canvasGroup.interactable = visible;
+        canvasGroup.blocksRaycasts = visible;
     }
 
     private void OnDestroy()
@@ -82,10 +78,10 @@ public class SkinPanelScrollChangeHandler : MonoBehaviour
         // ContentStorage's event is held statically, so the listener must be removed here.
         if (this.ssr != null)
         {
-            this.ssr.PageChangeEvent.RemoveListener(new UnityEngine.Events.UnityAction(this.refresh));
+            this.ssr.PageChangeEvent.RemoveListener(this.refresh);
         }
 
-        ContentStorage.UnlockChangedEvent.RemoveListener(new UnityEngine.Events.UnityAction(this.refresh));
+        ContentStorage.UnlockChangedEvent.RemoveListener(this.refresh);
     }
 
 }
