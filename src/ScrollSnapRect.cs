@@ -171,10 +171,10 @@ public class ScrollSnapRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 		if (scrollRectComponent.horizontal) {
 			// Maps the index onto 0..1. Example: 5 pages and index 2 gives 0.5. Max(1, …) keeps a
 			// single page from dividing by zero.
-			scrollRectComponent.horizontalNormalizedPosition = (float)((float)index / (float)Mathf.Max(1, pages.Count - 1));
+			scrollRectComponent.horizontalNormalizedPosition = (float)index / Mathf.Max(1, pages.Count - 1);
 		}
 		if (scrollRectComponent.vertical) {
-			scrollRectComponent.verticalNormalizedPosition = (float)((float)index / (float)Mathf.Max(1, pages.Count - 1));
+			scrollRectComponent.verticalNormalizedPosition = (float)index / Mathf.Max(1, pages.Count - 1);
 		}
 	}
 
@@ -247,12 +247,12 @@ public class ScrollSnapRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 						if(!foundNextPage && currentPageIndex > 0) {
 							RectTransform prevPage = pages[currentPageIndex - 1];
 							Vector3 prevPagePosition = prevPage.TransformPoint(Vector3.zero);
-							float distanceFromScrollToNextPage = Vector3.Distance(scrollPosition, prevPagePosition);
+							float distanceFromScrollToPrevPage = Vector3.Distance(scrollPosition, prevPagePosition);
 
 							float distanceToPrevTestPosition = Vector3.Distance(scrollPosition, prevPagePosition + velocity);
 
 							//switch to the previous page if it's closer to our current position
-							if(distanceToPrevTestPosition < distanceFromScrollToNextPage)
+							if(distanceToPrevTestPosition < distanceFromScrollToPrevPage)
 							{
 								targetPage = prevPage;
 								foundNextPage = true;
