@@ -34,9 +34,8 @@ public class SessionOver : MonoBehaviour
         Amplitude.Instance.logEvent("SESSION_OVER");
 
         playerInGame = new List<Player>();
-        Player[] players = Player.GetAll();
         //trying for best player template
-        foreach (Player player in players)
+        foreach (Player player in Player.GetAll())
         {
             playerInGame.Add(player);
         } // getting players from pun player and sort them by towers count
@@ -50,18 +49,18 @@ public class SessionOver : MonoBehaviour
         {
             // 1-based place: the first row is place 1.
             topId++;
-            GameObject g = Instantiate(boardPlayerPrefab, transform.position, transform.rotation);
+            GameObject boardRow = Instantiate(boardPlayerPrefab, transform.position, transform.rotation);
             // Objects with an Enemy component get no award even when this client owns them.
             if (best.photonView.isMine && (best.GetComponent<Enemy>() == false))
             {
                 SetAward(topId);
             } // if it is real player instantiate cup
-            g.GetComponent<PlayerBoard>().TowerImage.color = PlayerColorMapping.GetColor(best);
-            g.GetComponent<PlayerBoard>().TowerCounter.text = best.playerTowerCounter.ToString();
-            g.GetComponent<PlayerBoard>().PlayerName.text = best.playerName;
-            g.GetComponent<PlayerBoard>().PlayerName.color = PlayerColorMapping.GetColor(best);
+            boardRow.GetComponent<PlayerBoard>().TowerImage.color = PlayerColorMapping.GetColor(best);
+            boardRow.GetComponent<PlayerBoard>().TowerCounter.text = best.playerTowerCounter.ToString();
+            boardRow.GetComponent<PlayerBoard>().PlayerName.text = best.playerName;
+            boardRow.GetComponent<PlayerBoard>().PlayerName.color = PlayerColorMapping.GetColor(best);
             //players will be placed in leaderboard in order
-            g.transform.SetParent(leaderboardScreen.transform, false);
+            boardRow.transform.SetParent(leaderboardScreen.transform, false);
         }
         // Invoke finds the method by its name, so renaming ButtonEnable silently stops the
         // re-enable.
@@ -85,37 +84,37 @@ public class SessionOver : MonoBehaviour
         {
             cupBlock.SetActive(true);
             energyBlock.SetActive(true);
-            int i = 3;
-            cupBlockText.text = "   + " + i + Localization.Get("trophies");
+            int trophies = 3;
+            cupBlockText.text = "   + " + trophies + Localization.Get("trophies");
             Amplitude.Instance.logEvent("GAMES_WIN");
 
-            GameplayStorage.Trophies += i;
+            GameplayStorage.Trophies += trophies;
         }
         if (topId == 2)
         {
             cupBlock.SetActive(true);
             energyBlock.SetActive(false);
-            int i = 2;
-            cupBlockText.text = "   + " + i + Localization.Get("trophies");
+            int trophies = 2;
+            cupBlockText.text = "   + " + trophies + Localization.Get("trophies");
 
             if (GameplayStorage.HasPlayedTutorial) EnergyController.RemoveEnergy();
 
             Amplitude.Instance.logEvent("GAMES_LOSE");
 
-            GameplayStorage.Trophies += i;
+            GameplayStorage.Trophies += trophies;
         }
         if (topId == 3)
         {
             cupBlock.SetActive(true);
             energyBlock.SetActive(false);
-            int i = 1;
-            cupBlockText.text = "   + " + i + Localization.Get("trophy");
+            int trophies = 1;
+            cupBlockText.text = "   + " + trophies + Localization.Get("trophy");
 
             if (GameplayStorage.HasPlayedTutorial) EnergyController.RemoveEnergy();
 
             Amplitude.Instance.logEvent("GAMES_LOSE");
 
-            GameplayStorage.Trophies += i;
+            GameplayStorage.Trophies += trophies;
         }
         if (topId == 4)
         {
