@@ -41,13 +41,13 @@ public class ShowStatusWhenConnecting : MonoBehaviour
     /// </summary>
     private string GetConnectingDots()
     {
-        string s = "";
+        string dots = "";
         int count = Mathf.FloorToInt((Time.timeSinceLevelLoad*3)%4);
         for (int i = 0; i < count; i++)
         {
-            s += " .";
+            dots += " .";
         }
 
-        return s;
+        return dots;
     }
 }
