@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Telsafen.Kepler.Client.Storage;
 
-using UnityEngine;
-
 namespace UTNotifications
 {
     public class NotificationController : MonoBehaviour
@@ -23,13 +21,13 @@ namespace UTNotifications
 
         protected void Initialize()
         {
-            Manager nm = Manager.Instance;
+            Manager manager = Manager.Instance;
 
-            var result = nm.Initialize(true, 0, false);
+            var result = manager.Initialize(true, 0, false);
             Debug.Log("UTNotifications Initialize: " + result);
 
             // Clears the badge count on every start.
-            nm.SetBadge(0);
+            manager.SetBadge(0);
         }
 
         protected void CreateScheduledNotifications()
