@@ -323,19 +323,19 @@ namespace Telsafen.Kepler.Photon
             // Generate UUID into user id (if not already set)
             if (string.IsNullOrEmpty(PhotonNetwork.player.UserId) || PhotonNetwork.player.UserId.Length < 10)
             {
-                string n;
+                string userId;
 
                 try
                 {
-                    n = Guid.NewGuid().ToString();
+                    userId = Guid.NewGuid().ToString();
                 }
                 catch (Exception)
                 {
-                    n = UnityEngine.Random.value.ToString();
+                    userId = UnityEngine.Random.value.ToString();
                 }
-                PhotonNetwork.player.UserId = n;
+                PhotonNetwork.player.UserId = userId;
                 var playerProperties = PhotonNetwork.player.CustomProperties;
-                playerProperties[(byte)253] = n;
+                playerProperties[(byte)253] = userId;
 
                 // also set this property as UserID, as its used for tracking friends (major +1 if UserID is not null...)
                 PhotonNetwork.player.SetCustomProperties(playerProperties);
@@ -849,16 +849,16 @@ namespace Telsafen.Kepler.Photon
 
         public void ShowAchievements()
         {
-            IAchievementService achScript = ServiceLocator.Get<IAchievementService>();
+            IAchievementService achievementService = ServiceLocator.Get<IAchievementService>();
 
             if (Debug.isDebugBuild)
             {
-                Debug.Log(debugName + $"ShowAchievements() {achScript}");
+                Debug.Log(debugName + $"ShowAchievements() {achievementService}");
             }
 
-            if (achScript != null)
+            if (achievementService != null)
             {
-                achScript.ShowAchievements();
+                achievementService.ShowAchievements();
             }
         }
 
