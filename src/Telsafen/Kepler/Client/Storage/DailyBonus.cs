@@ -16,7 +16,7 @@ namespace Telsafen.Kepler.Client.Storage
         [SerializeField] private Button startButton;
         [SerializeField] private AudioClip dailySound;
         
-        private DateTime endTimeForAddEnergy;
+        private DateTime nextBonusTime;
         private DateTime timeUtcNow;
         private TimeSpan duration;
         private bool isOnline;
@@ -87,8 +87,8 @@ namespace Telsafen.Kepler.Client.Storage
 
         public void RefreshDailyBonus()
         {            
-            DateTime.TryParse(userTimeCounter, out endTimeForAddEnergy);
-            duration = endTimeForAddEnergy - timeUtcNow.ToUniversalTime();
+            DateTime.TryParse(userTimeCounter, out nextBonusTime);
+            duration = nextBonusTime - timeUtcNow.ToUniversalTime();
             if (duration.TotalSeconds <= 0)
             {
                 dailyBonusBanner.SetActive(true);
