@@ -53,11 +53,11 @@ public class AllianceBanner : PunBehaviour
 
     public void CreateAllianceBanner()
     {
-        var hotSaucesAlreadyExist = GameObject.FindGameObjectsWithTag("AlliancePanel");
+        var existingBanners = GameObject.FindGameObjectsWithTag("AlliancePanel");
 
-        foreach(var hotSauce in hotSaucesAlreadyExist)
+        foreach(var existingBanner in existingBanners)
         {
-            if(hotSauce.GetComponent<AllianceBannerButton>().OutPhotonUserId == this.OutPhotonUserId)
+            if(existingBanner.GetComponent<AllianceBannerButton>().OutPhotonUserId == this.OutPhotonUserId)
             {
                 return;
             }
