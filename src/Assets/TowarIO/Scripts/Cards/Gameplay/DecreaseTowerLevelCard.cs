@@ -27,8 +27,7 @@ namespace Assets.TowarIO.Scripts.Cards.Gameplay
             }
 
             var target = this.targetTowers[0];
-            var desiredLevel = Mathf.Max(0, target.TowerLevel - this.levelsToDecrease);
-            target.TowerLevel = desiredLevel;
+            target.TowerLevel = Mathf.Max(Tower.MIN_LEVEL, target.TowerLevel - this.levelsToDecrease);
 
             Destroy(this.gameObject);
         }

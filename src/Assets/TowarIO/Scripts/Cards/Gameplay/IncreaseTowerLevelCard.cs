@@ -27,8 +27,7 @@ namespace Assets.TowarIO.Scripts.Cards.Gameplay
             }
 
             var target = this.targetTowers[0];
-            var desiredLevel = Mathf.Min(4, target.TowerLevel + this.levelsToIncrease);
-            target.TowerLevel = desiredLevel;
+            target.TowerLevel = Mathf.Min(Tower.MAX_LEVEL, target.TowerLevel + this.levelsToIncrease);
 
             Destroy(this.gameObject);
         }
