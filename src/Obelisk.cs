@@ -30,10 +30,10 @@ public class Obelisk : Photon.PunBehaviour
     {
         if (tower == null && towerViewId >= 0)
         {
-            PhotonView photonView = PhotonView.Find(towerViewId);
-            if (photonView != null)
+            PhotonView towerView = PhotonView.Find(towerViewId);
+            if (towerView != null)
             {
-                tower = photonView.GetComponent<Tower>();
+                tower = towerView.GetComponent<Tower>();
                 owner = Player.GetPlayer(tower.OwnerId);
             }
         }
@@ -142,7 +142,7 @@ public class Obelisk : Photon.PunBehaviour
             unitPosition = unit.transform.position;
         }
         var rotation = new Vector3(90, Random.Range(0, 360), 0);
-        var decal = Instantiate(scorchDecalPrefab, unitPosition, Quaternion.Euler(rotation));
+        Instantiate(scorchDecalPrefab, unitPosition, Quaternion.Euler(rotation));
     }
     
 #region Public Properties

@@ -33,7 +33,7 @@ public class ObeliskCard : CardBehaviourBase
         Vector3 position = tower.transform.position;
         Quaternion rotation = tower.transform.rotation;
 
-        GameObject effect = (GameObject) PhotonNetwork.Instantiate("Obelisk", position, rotation, 0);
+        GameObject effect = PhotonNetwork.Instantiate("Obelisk", position, rotation, 0);
         effect.GetComponent<Obelisk>().Tower = tower;
 
         yield return new WaitForSeconds(duration);
