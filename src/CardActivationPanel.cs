@@ -95,9 +95,7 @@ public class CardActivationPanel : Panel
 
 	private void playConsumeAnimation(CardAsset card)
 	{
-		ListItemRendererBase renderer = listControl.GetItemRenderer(card);
-
-		StartCoroutine(cardConsumptionAnimation(renderer as CardSelectionListItemRenderer));
+		StartCoroutine(cardConsumptionAnimation(listControl.GetItemRenderer(card) as CardSelectionListItemRenderer));
 	}
 
 	private IEnumerator cardConsumptionAnimation(CardSelectionListItemRenderer renderer)
@@ -105,10 +103,10 @@ public class CardActivationPanel : Panel
 		// Leaving the layout lets the item slide without the list repositioning it; it is only
 		// removed from the list once the slide ends.
 		renderer.gameObject.AddComponent<LayoutElement>().ignoreLayout = true;
-		CanvasGroup cg = renderer.gameObject.AddComponent<CanvasGroup>();
+		CanvasGroup canvasGroup = renderer.gameObject.AddComponent<CanvasGroup>();
 
-		Vector3 startPositition = renderer.transform.position;
-		Vector3 targetPosition = startPositition;
+		Vector3 startPosition = renderer.transform.position;
+		Vector3 targetPosition = startPosition;
 		targetPosition.y += consumptionAnimationSlideDistance;
 
 		float t = 0;
@@ -119,8 +117,8 @@ public class CardActivationPanel : Panel
 			yield return null;
 			t += Time.deltaTime;
 
-			renderer.transform.position = Vector3.Lerp(startPositition, targetPosition, t / consumptionAnimationDuration);
-			cg.alpha = 1 - t / consumptionAnimationDuration;
+			renderer.transform.position = Vector3.Lerp(startPosition, targetPosition, t / consumptionAnimationDuration);
+			canvasGroup.alpha = 1 - t / consumptionAnimationDuration;
 		}
 
 		listControl.RemoveItem(renderer.Card);
@@ -240,9 +238,9 @@ public class CardActivationPanel : Panel
 		
 		while (towerHighlightEffects.Count > 0)
 		{
-			GameObject go = towerHighlightEffects.Last();
+			GameObject effect = towerHighlightEffects.Last();
 			towerHighlightEffects.RemoveAt(towerHighlightEffects.Count - 1);
-			Destroy(go.gameObject);
+			Destroy(effect);
 		}
 
 		if (countdownRoutine != null)
