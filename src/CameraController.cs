@@ -83,11 +83,11 @@ public class CameraController : Photon.PunBehaviour
                     {
                         oldTouchPositions [0] = Input.GetTouch (0).position;
                     }
-                    var t = (Vector3)touch.position;
-                    transform.position += transform.TransformDirection((oldTouchPositions[0].Value - t) * GetComponent<Camera>().fieldOfView / GetComponent<Camera>().pixelHeight * 0.4f);
+                    var touchPosition = (Vector3)touch.position;
+                    transform.position += transform.TransformDirection((oldTouchPositions[0].Value - touchPosition) * GetComponent<Camera>().fieldOfView / GetComponent<Camera>().pixelHeight * 0.4f);
                     transform.position = new Vector3(transform.position.x, 16, transform.position.z);
                     MaxCameraPosition();
-                    oldTouchPositions [0] = t;
+                    oldTouchPositions [0] = touchPosition;
                 }
             }
             else 

@@ -241,18 +241,18 @@ public class FollowPath : MonoBehaviour
     /// <returns>The position of the index in the path.</returns>
     private Vector2 getPosition(int index)
     {
-        Transform transform = null;
+        Transform waypoint = null;
         if (index < 0)
         {
             if (loop)
             {
                 // Wraps from the end: index -1 with 5 points reads path[4].
-                transform = path[path.Count + index];
+                waypoint = path[path.Count + index];
             }
             else
             {
                 // We don't want our curve to our curve to go off into space, so if the reverse path isn't looped, we stay at the beginning
-                transform = path[0];
+                waypoint = path[0];
             }
         }
         else if (index >= path.Count)
@@ -260,21 +260,21 @@ public class FollowPath : MonoBehaviour
             if (loop)
             {
                 // Wraps to the start: index 6 with 5 points reads path[1].
-                transform = path[index - path.Count];
+                waypoint = path[index - path.Count];
             }
             else
             {
                 // Make sure we don't go off past our path, if we keep going stop at the end point
-                transform = path.GetLast();
+                waypoint = path.GetLast();
             }
         }
         else
         {
-            transform = path[index];
+            waypoint = path[index];
         }
         
         // Safe checking in case our transform is null.
-        if(transform == null)
+        if(waypoint == null)
         {
             // Since the transform is null, this is probably an unused waypoint
             gameObject.SetActive(false);
@@ -283,6 +283,6 @@ public class FollowPath : MonoBehaviour
             return new Vector2();
         }
 
-        return transform.position;
+        return waypoint.position;
     }
 }

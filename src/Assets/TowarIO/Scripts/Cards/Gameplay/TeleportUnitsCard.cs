@@ -68,11 +68,11 @@ namespace Assets.TowarIO.Scripts.Cards.Gameplay
 			yield return new WaitForSeconds(portalAnimationDuration);
 
 			// Units reaching the source after this point stay there.
-			int tower0Count = targetTowers[0].UnitCount;
+			int sourceUnitCount = targetTowers[0].UnitCount;
 			targetTowers[0].UnitCount = 0;
 
 			yield return new WaitForSeconds(portalAnimationDuration);
-			targetTowers[1].UnitCount += tower0Count;
+			targetTowers[1].UnitCount += sourceUnitCount;
 
 			// Destroying the card also stops this coroutine.
 			Destroy(gameObject);
