@@ -21,8 +21,7 @@ public class CameraController : Photon.PunBehaviour
 
     void Awake()
     {
-        Scene scene = SceneManager.GetActiveScene();
-        switch (scene.name)
+        switch (SceneManager.GetActiveScene().name)
         {
             case "TutorialScene":
                 cameraLevelId = 0;
@@ -43,7 +42,7 @@ public class CameraController : Photon.PunBehaviour
                 cameraLevelId = 5;
                 break;
         }
-        thisPlayer = GetComponent<Transform>().parent.parent.GetComponent<Player>();
+        thisPlayer = transform.parent.parent.GetComponent<Player>();
         isGameOver = false;
     }
 
