@@ -173,14 +173,14 @@ namespace Assets.TowarIO.Scripts.Cards.Gameplay
 
             foreach (int target in targetTowers)
             {
-                var photonView = PhotonView.Find(target);
-                if (photonView == null)
+                var towerView = PhotonView.Find(target);
+                if (towerView == null)
                 {
                     GameObject.Destroy(effectObject);
                     return null;
                 }
 
-                var towerComponent = photonView.GetComponent<Tower>();
+                var towerComponent = towerView.GetComponent<Tower>();
                 if (towerComponent == null)
                 {
                     GameObject.Destroy(effectObject);
