@@ -21,8 +21,7 @@ public class CameraController : Photon.PunBehaviour
 
     void Awake()
     {
-        Scene scene = SceneManager.GetActiveScene();
-        switch (scene.name)
+        switch (SceneManager.GetActiveScene().name)
         {
             case "TutorialScene":
                 cameraLevelId = 0;
@@ -43,7 +42,7 @@ public class CameraController : Photon.PunBehaviour
                 cameraLevelId = 5;
                 break;
         }
-        thisPlayer = GetComponent<Transform>().parent.parent.GetComponent<Player>();
+        thisPlayer = transform.parent.parent.GetComponent<Player>();
         isGameOver = false;
     }
 
@@ -83,11 +82,11 @@ public class CameraController : Photon.PunBehaviour
                     {
                         oldTouchPositions [0] = Input.GetTouch (0).position;
                     }
-                    var t = (Vector3)touch.position;
-                    transform.position += transform.TransformDirection((oldTouchPositions[0].Value - t) * GetComponent<Camera>().fieldOfView / GetComponent<Camera>().pixelHeight * 0.4f);
+                    var touchPosition = (Vector3)touch.position;
+                    transform.position += transform.TransformDirection((oldTouchPositions[0].Value - touchPosition) * GetComponent<Camera>().fieldOfView / GetComponent<Camera>().pixelHeight * 0.4f);
                     transform.position = new Vector3(transform.position.x, 16, transform.position.z);
                     MaxCameraPosition();
-                    oldTouchPositions [0] = t;
+                    oldTouchPositions [0] = touchPosition;
                 }
             }
             else 
