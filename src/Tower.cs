@@ -74,11 +74,11 @@ public class Tower : Photon.PunBehaviour, IUnitCount, IOwnedObject
         }
 
         // Track Fully Upgraded Achievement
-        if (oldTowerLevel < 4 && towerLevel == 4)
+        if (oldTowerLevel < MAX_LEVEL && towerLevel == MAX_LEVEL)
         {
             updateFullyUpgradedTowersAchievement();
         }
-        if (towerLevel == 4)
+        if (towerLevel == MAX_LEVEL)
         {
             showUpgradeIndicator(false);
         }
@@ -86,7 +86,7 @@ public class Tower : Photon.PunBehaviour, IUnitCount, IOwnedObject
 
     private void updateFullyUpgradedTowersAchievement()
     {
-        if (Player.GetLocalPlayer().Owns(this) && towerLevel == 4)
+        if (Player.GetLocalPlayer().Owns(this) && towerLevel == MAX_LEVEL)
         {
             var service = ServiceLocator.Get<IAchievementService>();
             if (service != null)
@@ -640,7 +640,7 @@ public class Tower : Photon.PunBehaviour, IUnitCount, IOwnedObject
                     {
                         unitCount--;
                     }
-                    if (player.IsLocalPlayer && this.towerLevel < 4)
+                    if (player.IsLocalPlayer && this.towerLevel < MAX_LEVEL)
                     {
                         showUpgradeIndicator(true);
                     }
