@@ -170,8 +170,8 @@ public class Tower : Photon.PunBehaviour, IUnitCount, IOwnedObject
     private void removeFromOwner()
     {
         if (!string.IsNullOrEmpty(ownerId)) {
-            Player tmp = Player.GetPlayer(ownerId);
-            if (tmp != null) tmp.RemoveUnitSource(this);
+            Player owner = Player.GetPlayer(ownerId);
+            if (owner != null) owner.RemoveUnitSource(this);
         }
     }
 
@@ -285,11 +285,11 @@ public class Tower : Photon.PunBehaviour, IUnitCount, IOwnedObject
     [PunRPC]
     public void FightParticleShow(bool isShow)
     {
-        var emissiom = fightParticle.emission;
-        emissiom.enabled = isShow;
+        var emission = fightParticle.emission;
+        emission.enabled = isShow;
 
-        var emission2 = fightLightParticle.emission;
-        emission2.enabled = isShow;
+        var lightEmission = fightLightParticle.emission;
+        lightEmission.enabled = isShow;
 
         if (isShow)
         {
@@ -331,8 +331,8 @@ public class Tower : Photon.PunBehaviour, IUnitCount, IOwnedObject
 
         particleHealth.transform.position = new Vector3(transform.position.x, particleHeight[towerLevel], transform.position.z);
         particleAttack.transform.position = new Vector3(transform.position.x, particleHeight[towerLevel], transform.position.z);
-        var colorPaticle01 = particleAttack.transform.Find("First").GetComponent<ParticleSystem>().main;
-        colorPaticle01.startColor = color;
+        var firstParticleMain = particleAttack.transform.Find("First").GetComponent<ParticleSystem>().main;
+        firstParticleMain.startColor = color;
 
         particleAttack.SetActive(true);
     }
@@ -345,8 +345,8 @@ public class Tower : Photon.PunBehaviour, IUnitCount, IOwnedObject
 
         particleHealth.transform.position = new Vector3(transform.position.x, particleHeight[towerLevel], transform.position.z);
         particleAttack.transform.position = new Vector3(transform.position.x, particleHeight[towerLevel], transform.position.z);
-        var colorPaticle01 = particleHealth.transform.Find("First").GetComponent<ParticleSystem>().main;
-        colorPaticle01.startColor = color;
+        var firstParticleMain = particleHealth.transform.Find("First").GetComponent<ParticleSystem>().main;
+        firstParticleMain.startColor = color;
 
         particleHealth.SetActive(true);
     }
@@ -359,8 +359,8 @@ public class Tower : Photon.PunBehaviour, IUnitCount, IOwnedObject
 
         particleTaunt.transform.position = new Vector3(transform.position.x, particleHeight[towerLevel], transform.position.z);
         particleTaunt.transform.position = new Vector3(transform.position.x, particleHeight[towerLevel], transform.position.z);
-        var colorPaticle01 = particleTaunt.transform.Find("First").GetComponent<ParticleSystem>().main;
-        colorPaticle01.startColor = color;
+        var firstParticleMain = particleTaunt.transform.Find("First").GetComponent<ParticleSystem>().main;
+        firstParticleMain.startColor = color;
 
         particleTaunt.SetActive(true);
     }
@@ -707,8 +707,8 @@ public class Tower : Photon.PunBehaviour, IUnitCount, IOwnedObject
         color.a = 0.7f;
         particleBuild.SetActive(false);
         particleBuild.transform.position = new Vector3(transform.position.x, particleHeight[towerLevel], transform.position.z);
-        var colorPaticle01 = particleBuild.transform.Find("First").GetComponent<ParticleSystem>().main;
-        colorPaticle01.startColor = color;
+        var firstParticleMain = particleBuild.transform.Find("First").GetComponent<ParticleSystem>().main;
+        firstParticleMain.startColor = color;
 
         particleBuild.SetActive(true);
 
