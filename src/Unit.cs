@@ -115,7 +115,7 @@ public class Unit: PunBehaviour, IUnitCount, IOwnedObject
 				}
 				
 				if (maskedNumbersParticleEffect == null) {
-					var factory = (EffectFactory)FindObjectOfType (typeof(EffectFactory));
+					var factory = FindObjectOfType<EffectFactory> ();
 					maskedNumbersParticleEffect = factory.GetSmokeMaskParticlesInstance (unitCounterText.transform);
 				}
 			} else {
@@ -295,7 +295,7 @@ public class Unit: PunBehaviour, IUnitCount, IOwnedObject
 	}
 	private void addFireEffect()
 	{
-		var factory = (EffectFactory)FindObjectOfType (typeof(EffectFactory));
+		var factory = FindObjectOfType<EffectFactory> ();
 		factory.GetUnitFireInstance(transform);
 	}
 	private void OnDestroy() {
