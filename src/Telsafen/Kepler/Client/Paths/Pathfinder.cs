@@ -36,8 +36,7 @@ namespace Telsafen.Kepler.Client.Paths
             {
                 return new List<Vector3>();
             }
-            Pathfinder pathfinder = new Pathfinder();
-            return pathfinder.findPath(targetX, targetZ, currentX, currentZ, player);
+            return new Pathfinder().findPath(targetX, targetZ, currentX, currentZ, player);
         }
 
         private List<Vector3> findPath(int targetX, int targetZ, int currentX, int currentZ, Player player)
@@ -65,7 +64,7 @@ namespace Telsafen.Kepler.Client.Paths
             {
                 foreach (TileCoordinates coordinates in searchResult.path)
                 {
-                    path.Add(new Vector3((float)coordinates.x, 0, (float)coordinates.z));
+                    path.Add(new Vector3(coordinates.x, 0, coordinates.z));
                 }
             }
             return path;
@@ -85,10 +84,9 @@ namespace Telsafen.Kepler.Client.Paths
 
                 return xDistance - yDistance;
             });
-            for (int index = 0; index < directions.Count; index++)
+            foreach (TileCoordinates direction in directions)
             {
                 int stepsCount = 1;
-                TileCoordinates direction = directions[index];
                 TileCoordinates nextStart = start + direction;
                 while (this.isRoad(nextStart))
                 {
@@ -107,8 +105,8 @@ namespace Telsafen.Kepler.Client.Paths
                     if ((previousSearchResult == 0) || (previousSearchResult > steps))
                     {
                         this.searched[nextStart.x, nextStart.z] = steps;
-                        Tower secondTower = this.mapTowers[nextStart.x, nextStart.z];
-                        if (!this.player.Owns(secondTower) && nextStart != this.target)
+                        Tower nextTower = this.mapTowers[nextStart.x, nextStart.z];
+                        if (!this.player.Owns(nextTower) && nextStart != this.target)
                         {
                             this.searched[nextStart.x, nextStart.z] = 1;
                         }
@@ -185,7 +183,7 @@ namespace Telsafen.Kepler.Client.Paths
                     index--;
                 }
             }
-            Vector3 current = new Vector3((float)currentX, 0, (float)currentZ);
+            Vector3 current = new Vector3(currentX, 0, currentZ);
             towers.Sort(delegate(Tower x, Tower y)
             {
                 float xDistance = Vector3.Distance(current, x.transform.position);
@@ -204,9 +202,8 @@ namespace Telsafen.Kepler.Client.Paths
 
             Tower result = null;
 
-            for (int index = 0; index < towers.Count; index++)
+            foreach (Tower tower in towers)
             {
-                Tower tower = towers[index];
                 List<Vector3> path = Pathfinder.FindPath(
                     Mathf.RoundToInt(tower.transform.position.x),
                     Mathf.RoundToInt(tower.transform.position.z), currentX, currentZ, player);
