@@ -100,8 +100,7 @@ public class TutorialController : MonoBehaviour
 		this.cameraStep = 0;
 		this.SwitchTextAnim();
 
-		GameObject[] towers = GameObject.FindGameObjectsWithTag("Tower");
-		foreach (GameObject tower in towers)
+		foreach (GameObject tower in GameObject.FindGameObjectsWithTag("Tower"))
 		{
 			tower.tag = "UnTower";
 		}
@@ -190,10 +189,9 @@ public class TutorialController : MonoBehaviour
 
 							this.delay = 2.5f;
 
-							Unit[] units = FindObjectsOfType<Unit>();
-							for (int i = 0; i < units.Length; i++)
+							foreach (Unit unit in FindObjectsOfType<Unit>())
 							{
-								Destroy(units[i].gameObject);
+								Destroy(unit.gameObject);
 							}
 
 							targetTower.UnitCount = 5;
@@ -341,8 +339,7 @@ public class TutorialController : MonoBehaviour
 
 	IEnumerator HideText()
 	{
-		GameObject[] towers = GameObject.FindGameObjectsWithTag("Tower");
-		foreach (GameObject tower in towers)
+		foreach (GameObject tower in GameObject.FindGameObjectsWithTag("Tower"))
 		{
 			tower.tag = "UnTower";
 		}
