@@ -193,9 +193,9 @@ namespace Telsafen.Kepler.Photon
             }
 	    		
             // первая буква всегда в верхнем регистре
-            string tmp = firstName.Substring(0, 1);
+            string firstLetter = firstName.Substring(0, 1);
             firstName = firstName.Remove(0, 1);
-            firstName = tmp.ToUpper() + firstName;
+            firstName = firstLetter.ToUpper() + firstName;
 
             return firstName;
         }
