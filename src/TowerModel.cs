@@ -103,9 +103,7 @@ public class TowerModel : Photon.PunBehaviour {
     private void setParentOnClient(int parentId) {
         PhotonView view = PhotonView.Find(parentId);
         if (view == null) return;
-        GameObject parentObject = view.gameObject;
-     
-        transform.parent = parentObject.transform;
+        transform.parent = view.transform;
 
         for (int i = 0; i < meshTower.Length; i++) {
             meshTower[i].material.color = colorTower;

@@ -31,7 +31,6 @@ public class ViewDrag : MonoBehaviour {
 		Vector3 direction = Camera.main.ScreenToWorldPoint(currentPosition) - Camera.main.ScreenToWorldPoint(hitPosition);
 		direction = direction * -1.0f;
  
-		Vector3 position = cameraPosition + direction;
-		transform.position = position;
+		transform.position = cameraPosition + direction;
 	}
 }
