@@ -102,8 +102,8 @@ public class PopUp : MonoBehaviour
             {
                 addAllianceButton.GetComponent<Button>().interactable = false;
 
-                foreach (var textObjet in tutorialTextObject)
-                    textObjet.SetActive(true);
+                foreach (var textObject in tutorialTextObject)
+                    textObject.SetActive(true);
             }
             else
             {

@@ -21,9 +21,9 @@ public class UnitFade : MonoBehaviour
 				StartCoroutine (FadeObject (false));
 			} else {
 				for (int i = 0; i < allMesh.Length; i++) {
-					Color alpha = allMesh [i].material.color;
-					alpha.a = 0;
-					allMesh [i].material.color = alpha;
+					Color color = allMesh [i].material.color;
+					color.a = 0;
+					allMesh [i].material.color = color;
 				}
 				isSpawn = true;
 			}
@@ -43,24 +43,24 @@ public class UnitFade : MonoBehaviour
 		for (int i = 0; i < 5; i++)
 		{
 			for (int j = 0; j < allMesh.Length; j++) {
-				Color alpha = allMesh [j].material.color;
+				Color color = allMesh [j].material.color;
 				if (fadeIn == true) {
-					alpha.a += 0.2f;
+					color.a += 0.2f;
 					if (isMainUnit && j == 0) {
 						unitCounter.alpha += 0.2f;
 					}
 				} else {
-					alpha.a -= 0.2f;
+					color.a -= 0.2f;
 					if (isMainUnit && j == 0) {
 						unitCounter.alpha -= 0.2f;
 					}
 				}
-				if (alpha.a > 1) {
-					alpha.a = 1;
-				} else if (alpha.a < 0) {
-					alpha.a = 0;
+				if (color.a > 1) {
+					color.a = 1;
+				} else if (color.a < 0) {
+					color.a = 0;
 				}
-				allMesh [j].material.color = alpha;
+				allMesh [j].material.color = color;
 			}
 			yield return new WaitForSeconds(0.05f);
 
