@@ -181,11 +181,11 @@ public class Ui : MonoBehaviour
         var q = from x in playerInGame
                 orderby x.UnitCount descending
                 select x;
-        List<Player> desc = q.ToList();
+        List<Player> playersByUnitCount = q.ToList();
 
         int playerIdx = 0;
 
-        foreach (Player p in desc)
+        foreach (Player p in playersByUnitCount)
         {
             playerIdx++;
 
